@@ -1,0 +1,14 @@
+namespace Jalderio {
+[System.Serializable]
+public abstract class AbstractEntity<T> {
+
+    public T    id;
+
+    protected AbstractEntity() {}
+
+    public T GetID() {
+        return this.id;
+    }
+}
+
+}
