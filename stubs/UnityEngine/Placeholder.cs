@@ -1,0 +1,4 @@
+// Stand-in for the Unity engine (UnityEngine assembly); filled by the engine core.
+namespace UnityEngine
+{
+}
