@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine's Application: data folders, network state, quitting.
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+
+	public static class Application
+	{
+		// The folder that holds Resources.
+		public static string dataPath => Path.GetDirectoryName(Path.GetFullPath(Engine.ResourcesFolder).TrimEnd(Path.DirectorySeparatorChar));
+		public static string persistentDataPath
+		{
+			get
+			{
+				Directory.CreateDirectory(Engine.DataFolder);
+				return Engine.DataFolder;
+			}
+		}
+		// These machines have no internet; a test may set it.
+		public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.NotReachable;
+		public static void Quit() => Engine.QuitRequested = true;
+	}
+}

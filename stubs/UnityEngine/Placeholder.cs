@@ -1,4 +1,0 @@
-// Stand-in for the Unity engine (UnityEngine assembly); filled by the engine core.
-namespace UnityEngine
-{
-}
