@@ -101,15 +101,21 @@ namespace UnityEngine
 			return copy;
 		}
 
-		// Fills the serialized fields of a freshly built object that were left null.
-		internal static void FillEmpty(object target)
+		// Fills the serialized fields of a freshly loaded object that were left null, all the way down.
+		internal static void FillEmpty(object target, int depth)
 		{
+			if (depth >= MaxDepth) return;
 			foreach (FieldInfo f in Fields(target.GetType()))
-				if (f.GetValue(target) == null)
+			{
+				object v = f.GetValue(target);
+				if (v == null && (v = Empty(f.FieldType, depth + 1)) != null && !f.FieldType.IsValueType) f.SetValue(target, v);
+				if (v is IList items && ElementType(f.FieldType) is Type e && IsSerializableClass(e))
 				{
-					object v = Empty(f.FieldType, 1);
-					if (v != null) f.SetValue(target, v);
+					foreach (object item in items)
+						if (item != null) FillEmpty(item, depth + 1);
 				}
+				else if (v != null && IsSerializableClass(f.FieldType)) FillEmpty(v, depth + 1);
+			}
 		}
 	}
 }
