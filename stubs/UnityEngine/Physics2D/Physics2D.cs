@@ -149,6 +149,7 @@ namespace UnityEngine
             if (dt <= 0)
                 return;
             var cols = Colliders();
+            var bodies = cols.ConvertAll(c => c.Body);
             foreach (var rb in Engine.LiveComponents<Rigidbody2D>())
             {
                 if (!rb.InWorld || rb.bodyType == RigidbodyType2D.Static)
@@ -166,14 +167,18 @@ namespace UnityEngine
                     if (d == 0)
                         continue;
                     bool blocked = false;
-                    foreach (var c in cols)
+                    for (int i = 0; i < cols.Count; ++i)
                     {
-                        if (c.isTrigger || c.Body != rb)
+                        Collider2D c = cols[i];
+                        if (c.isTrigger || !ReferenceEquals(bodies[i], rb))
                             continue;
                         PhysicsBox box = c.WorldBox();
-                        foreach (var o in cols)
-                            if (Blocks(c, o, rb))
+                        for (int j = 0; j < cols.Count; ++j)
+                        {
+                            Collider2D o = cols[j];
+                            if (!o.isTrigger && !ReferenceEquals(bodies[j], rb) && LayersCollide(c.gameObject.layer, o.gameObject.layer))
                                 Limit(box, o, axis, ref d, ref blocked);
+                        }
                     }
                     rb.transform.position += axis == 0 ? new Vector3(d, 0, 0) : new Vector3(0, d, 0);
                     if (blocked)
@@ -182,11 +187,6 @@ namespace UnityEngine
                 rb.velocity = v;
             }
             SendMessages(Colliders());
-        }
-
-        private static bool Blocks(Collider2D c, Collider2D o, Rigidbody2D rb)
-        {
-            return o != c && !o.isTrigger && o.Body != rb && LayersCollide(c.gameObject.layer, o.gameObject.layer);
         }
 
         // Shortens the move d along axis so that box stops Skin before o; boxes already overlapping do not stop it.
@@ -213,20 +213,24 @@ namespace UnityEngine
         {
             var triggers = new List<(Collider2D, Collider2D)>();
             var contacts = new List<(Collider2D, Collider2D)>();
+            var bodies = cols.ConvertAll(c => c.Body);
+            var boxes = cols.ConvertAll(c => c.WorldBox());
+            // Pairs need a body on at least one side, and never two colliders of one body.
             for (int i = 0; i < cols.Count; ++i)
                 for (int j = i + 1; j < cols.Count; ++j)
                 {
-                    Collider2D a = cols[i], b = cols[j];
-                    Rigidbody2D ra = a.Body, rb = b.Body;
-                    if (ra == rb || !LayersCollide(a.gameObject.layer, b.gameObject.layer))
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
+                    if (ReferenceEquals(ra, rb))
                         continue;
-                    PhysicsBox ba = a.WorldBox(), bb = b.WorldBox();
+                    Collider2D a = cols[i], b = cols[j];
+                    PhysicsBox ba = boxes[i], bb = boxes[j];
                     if (a.isTrigger || b.isTrigger)
                     {
-                        if (ba.Overlaps(bb))
+                        if (ba.Overlaps(bb) && LayersCollide(a.gameObject.layer, b.gameObject.layer))
                             triggers.Add((a, b));
                     }
-                    else if ((Dynamic(ra) || Dynamic(rb)) && ba.Overlaps(bb, 2 * Skin) && OneWayTouch(a, ba, b, bb))
+                    else if ((Dynamic(ra) || Dynamic(rb)) && ba.Overlaps(bb, 2 * Skin)
+                        && LayersCollide(a.gameObject.layer, b.gameObject.layer) && OneWayTouch(a, ba, b, bb))
                         contacts.Add((a, b));
                 }
             var oldTriggers = triggerPairs;
@@ -241,9 +245,9 @@ namespace UnityEngine
             foreach (var (a, b) in contacts)
                 if (!Has(oldContacts, a, b))
                 {
-                    Vector2 n = Normal(a.WorldBox(), b.WorldBox());
-                    Send(a, "OnCollisionEnter2D", new Collision2D { _gameObject = b.gameObject, _contact = new ContactPoint2D { _normal = n } });
-                    Send(b, "OnCollisionEnter2D", new Collision2D { _gameObject = a.gameObject, _contact = new ContactPoint2D { _normal = n * -1 } });
+                    PhysicsBox ba = a.WorldBox(), bb = b.WorldBox();
+                    Send(a, "OnCollisionEnter2D", new Collision2D { _gameObject = b.gameObject, _contact = new ContactPoint2D { _normal = Normal(ba, bb) } });
+                    Send(b, "OnCollisionEnter2D", new Collision2D { _gameObject = a.gameObject, _contact = new ContactPoint2D { _normal = Normal(bb, ba) } });
                 }
         }
 
@@ -286,10 +290,15 @@ namespace UnityEngine
             Send(b, message, a);
         }
 
+        // To the collider's object and, when the body sits on another object, to the body's too.
         private static void Send(Collider2D to, string message, object arg)
         {
-            if (to != null)
-                to.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            if (to == null)
+                return;
+            to.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            var rb = to.Body;
+            if (rb != null && rb.gameObject != to.gameObject)
+                rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
     }
 }
