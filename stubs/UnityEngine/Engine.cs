@@ -55,7 +55,7 @@ namespace UnityEngine
 			if (obj == null) return;
 			s_PendingDestroy.Add((obj, Time.time + t));
 		}
-		internal static void DestroyNow(Object obj) => Lifecycle.Destroy(obj);
+		internal static void DestroyNow(Object obj) { Physics2D.Destroying(obj); Lifecycle.Destroy(obj); }
 
 		public static void Reset()
 		{
@@ -168,7 +168,7 @@ namespace UnityEngine
 						s_PendingDestroy.RemoveAt(i);
 					}
 				if (due.Count == 0) break;
-				foreach (Object o in due) Lifecycle.Destroy(o);
+				foreach (Object o in due) { Physics2D.Destroying(o); Lifecycle.Destroy(o); }
 			}
 			Compact();
 		}

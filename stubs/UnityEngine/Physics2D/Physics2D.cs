@@ -123,23 +123,31 @@ namespace UnityEngine
 
         internal static bool LayersCollide(int a, int b)
         {
-            return !Engine.LayersIgnoreCollision(a, b);
+            return LayerMask.LayersCollide(a, b);
+        }
+
+        // The step runs in each fixed step, after FixedUpdate.
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Hook()
+        {
+            Engine.FixedStep += Step;
+        }
+
+        // The live components of type T, in object creation order.
+        internal static List<T> Live<T>() where T : Component
+        {
+            var list = new List<T>();
+            foreach (GameObject go in Engine.AllLiveObjects)
+                foreach (Component c in go.m_Components)
+                    if (c is T t && !c.m_Destroyed)
+                        list.Add(t);
+            return list;
         }
 
         // The colliders taking part in physics now.
         internal static List<Collider2D> Colliders()
         {
-            var list = new List<Collider2D>();
-            foreach (var c in Engine.LiveComponents<Collider2D>())
-                if (c.InWorld)
-                    list.Add(c);
-            return list;
-        }
-
-        internal static void Reset()
-        {
-            triggerPairs.Clear();
-            contactPairs.Clear();
+            return Live<Collider2D>().FindAll(c => c.InWorld);
         }
 
         /// <summary>One physics step: move the bodies, then send trigger and collision messages.</summary>
@@ -150,7 +158,7 @@ namespace UnityEngine
                 return;
             var cols = Colliders();
             var bodies = cols.ConvertAll(c => c.Body);
-            foreach (var rb in Engine.LiveComponents<Rigidbody2D>())
+            foreach (var rb in Live<Rigidbody2D>())
             {
                 if (!rb.InWorld || rb.bodyType == RigidbodyType2D.Static)
                     continue;
@@ -283,11 +291,31 @@ namespace UnityEngine
             return false;
         }
 
-        // Each side gets the other collider; a destroyed side gets nothing.
+        // Each side gets the other collider; nothing goes to or tells of a destroyed side.
         private static void SendPair(Collider2D a, Collider2D b, string message)
         {
+            if (a == null || b == null)
+                return;
             Send(a, message, b);
             Send(b, message, a);
+        }
+
+        /// <summary>
+        /// Called by the engine just before it destroys obj (a GameObject or a component): the
+        /// triggers its colliders are in get OnTriggerExit2D while both sides are still whole.
+        /// </summary>
+        internal static void Destroying(Object obj)
+        {
+            Collider2D[] gone = obj is GameObject go ? go.GetComponentsInChildren<Collider2D>(true)
+                : obj is Collider2D c ? new[] { c } : new Collider2D[0];
+            if (gone.Length == 0)
+                return;
+            Func<(Collider2D a, Collider2D b), bool> involved = p => Array.IndexOf(gone, p.a) >= 0 || Array.IndexOf(gone, p.b) >= 0;
+            var exits = triggerPairs.FindAll(p => involved(p));
+            triggerPairs.RemoveAll(p => involved(p));
+            contactPairs.RemoveAll(p => involved(p));
+            foreach (var (a, b) in exits)
+                SendPair(a, b, "OnTriggerExit2D");
         }
 
         // To the collider's object and, when the body sits on another object, to the body's too.
