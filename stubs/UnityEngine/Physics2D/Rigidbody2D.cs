@@ -10,7 +10,7 @@ namespace UnityEngine
         public RigidbodyType2D bodyType;
         public float gravityScale = 1;
         public bool simulated = true;
-        private Vector2 _velocity;
+        [System.NonSerialized] private Vector2 _velocity;
 
         public Vector2 velocity { get { return _velocity; } set { _velocity = value; } }
 
