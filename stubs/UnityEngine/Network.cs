@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine's NetworkReachability.
+
+namespace UnityEngine
+{
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2,
+    }
+}
