@@ -5,176 +5,176 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode
-    {
-        Default = 0,
-        Once = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8,
-    }
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1,
+		Loop = 2,
+		PingPong = 4,
+		ClampForever = 8,
+	}
 
-    public sealed class AnimationClip : Object
-    {
-        /// <summary>Seconds; art is not shipped, so a placeholder clip lasts 0 s.</summary>
-        public float length { get; internal set; }
-        public WrapMode wrapMode;
-    }
+	public sealed class AnimationClip : Object
+	{
+		/// <summary>Seconds; art is not shipped, so a placeholder clip lasts 0 s.</summary>
+		public float length { get; internal set; }
+		public WrapMode wrapMode;
+	}
 
-    /// <summary>
-    /// One clip on an Animation. Its time runs with scaled game time times speed while it is
-    /// enabled; a clip that does not repeat stops playing once its length has passed.
-    /// </summary>
-    public sealed class AnimationState
-    {
-        float baseTime, baseClock, speedValue = 1f;
-        bool on;
+	/// <summary>
+	/// One clip on an Animation. Its time runs with scaled game time times speed while it is
+	/// enabled; a clip that does not repeat stops playing once its length has passed.
+	/// </summary>
+	public sealed class AnimationState
+	{
+		float baseTime, baseClock, speedValue = 1f;
+		bool on;
 
-        internal AnimationState(AnimationClip clip)
-        {
-            this.clip = clip;
-            name = clip.name;
-        }
+		internal AnimationState(AnimationClip clip)
+		{
+			this.clip = clip;
+			name = clip.name;
+		}
 
-        public AnimationClip clip { get; }
-        public string name { get; }
-        public float length { get { return clip.length; } }
+		public AnimationClip clip { get; }
+		public string name { get; }
+		public float length { get { return clip.length; } }
 
-        public float time
-        {
-            get { return on ? baseTime + (Upkeep.playTime - baseClock) * speedValue : baseTime; }
-            set { baseTime = value; baseClock = Upkeep.playTime; }
-        }
+		public float time
+		{
+			get { return on ? baseTime + (Time.time - baseClock) * speedValue : baseTime; }
+			set { baseTime = value; baseClock = Time.time; }
+		}
 
-        public float normalizedTime
-        {
-            get { return length > 0 ? time / length : 0f; }
-            set { time = value * length; }
-        }
+		public float normalizedTime
+		{
+			get { return length > 0 ? time / length : 0f; }
+			set { time = value * length; }
+		}
 
-        public float speed
-        {
-            get { return speedValue; }
-            set { time = time; speedValue = value; }
-        }
+		public float speed
+		{
+			get { return speedValue; }
+			set { time = time; speedValue = value; }
+		}
 
-        public bool enabled
-        {
-            get { return on; }
-            set { time = time; on = value; }
-        }
+		public bool enabled
+		{
+			get { return on; }
+			set { time = time; on = value; }
+		}
 
-        internal bool playing
-        {
-            get
-            {
-                if (!on) return false;
-                if (clip.wrapMode != WrapMode.Default && clip.wrapMode != WrapMode.Once) return true;
-                float t = time;
-                return speedValue >= 0 ? t < length : t > 0;
-            }
-        }
-    }
+		internal bool playing
+		{
+			get
+			{
+				if (!on) return false;
+				if (clip.wrapMode != WrapMode.Default && clip.wrapMode != WrapMode.Once) return true;
+				float t = time;
+				return speedValue >= 0 ? t < length : t > 0;
+			}
+		}
+	}
 
-    public sealed class Animation : Behaviour, IEnumerable
-    {
-        /// <summary>The default clip, played by Play().</summary>
-        public AnimationClip clip;
-        [SerializeField] AnimationClip[] clips;
-        List<AnimationState> states;
+	public sealed class Animation : Behaviour, IEnumerable
+	{
+		/// <summary>The default clip, played by Play().</summary>
+		public AnimationClip clip;
+		[SerializeField] AnimationClip[] clips;
+		List<AnimationState> states;
 
-        List<AnimationState> States
-        {
-            get
-            {
-                if (states == null)
-                {
-                    states = new List<AnimationState>();
-                    var all = new List<AnimationClip>();
-                    if (clip != null) all.Add(clip);
-                    if (clips != null) all.AddRange(clips);
-                    foreach (var c in all)
-                        if (c != null && Find(c.name) == null) states.Add(new AnimationState(c));
-                }
-                return states;
-            }
-        }
+		List<AnimationState> States
+		{
+			get
+			{
+				if (states == null)
+				{
+					states = new List<AnimationState>();
+					var all = new List<AnimationClip>();
+					if (clip != null) all.Add(clip);
+					if (clips != null) all.AddRange(clips);
+					foreach (var c in all)
+						if (c != null && Find(c.name) == null) states.Add(new AnimationState(c));
+				}
+				return states;
+			}
+		}
 
-        AnimationState Find(string name)
-        {
-            foreach (var s in States)
-                if (s.name == name) return s;
-            return null;
-        }
+		AnimationState Find(string name)
+		{
+			foreach (var s in States)
+				if (s.name == name) return s;
+			return null;
+		}
 
-        /// <summary>The state of the clip of that name, or null.</summary>
-        public AnimationState this[string name]
-        {
-            get { return Find(name); }
-        }
+		/// <summary>The state of the clip of that name, or null.</summary>
+		public AnimationState this[string name]
+		{
+			get { return Find(name); }
+		}
 
-        public bool isPlaying
-        {
-            get
-            {
-                foreach (var s in States)
-                    if (s.playing) return true;
-                return false;
-            }
-        }
+		public bool isPlaying
+		{
+			get
+			{
+				foreach (var s in States)
+					if (s.playing) return true;
+				return false;
+			}
+		}
 
-        public bool IsPlaying(string name)
-        {
-            var s = this[name];
-            return s != null && s.playing;
-        }
+		public bool IsPlaying(string name)
+		{
+			var s = this[name];
+			return s != null && s.playing;
+		}
 
-        public bool Play()
-        {
-            return clip != null && Play(clip.name);
-        }
+		public bool Play()
+		{
+			return clip != null && Play(clip.name);
+		}
 
-        /// <summary>
-        /// Stops the other clips and plays this one: from the start unless it is already playing.
-        /// </summary>
-        public bool Play(string animation)
-        {
-            var state = this[animation];
-            if (state == null) return false;
-            foreach (var s in States)
-                if (s != state) s.enabled = false;
-            if (!state.playing)
-                state.time = 0;
-            state.enabled = true;
-            return true;
-        }
+		/// <summary>
+		/// Stops the other clips and plays this one: from the start unless it is already playing.
+		/// </summary>
+		public bool Play(string animation)
+		{
+			var state = this[animation];
+			if (state == null) return false;
+			foreach (var s in States)
+				if (s != state) s.enabled = false;
+			if (!state.playing)
+				state.time = 0;
+			state.enabled = true;
+			return true;
+		}
 
-        public void Stop()
-        {
-            foreach (var s in States)
-                Stop(s);
-        }
+		public void Stop()
+		{
+			foreach (var s in States)
+				Stop(s);
+		}
 
-        public void Stop(string name)
-        {
-            var s = this[name];
-            if (s != null) Stop(s);
-        }
+		public void Stop(string name)
+		{
+			var s = this[name];
+			if (s != null) Stop(s);
+		}
 
-        static void Stop(AnimationState s)
-        {
-            s.enabled = false;
-            s.time = 0;
-        }
+		static void Stop(AnimationState s)
+		{
+			s.enabled = false;
+			s.time = 0;
+		}
 
-        public int GetClipCount()
-        {
-            return States.Count;
-        }
+		public int GetClipCount()
+		{
+			return States.Count;
+		}
 
-        public IEnumerator GetEnumerator()
-        {
-            return States.GetEnumerator();
-        }
-    }
+		public IEnumerator GetEnumerator()
+		{
+			return States.GetEnumerator();
+		}
+	}
 }

@@ -1,73 +1,67 @@
-// Stand-in for the Unity engine's Camera and Screen: a camera looking along +z, unrotated, on a
+// Stand-in for the Unity engine's Camera: a camera looking along +z, unrotated, on a
 // 1920 x 1080 screen. Nothing is drawn; it converts between world, viewport and screen points.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class Screen
-    {
-        public static int width { get { return 1920; } }
-        public static int height { get { return 1080; } }
-    }
+	public sealed class Camera : Behaviour
+	{
+		static readonly List<Camera> all = new List<Camera>();
 
-    public sealed class Camera : Behaviour
-    {
-        static readonly List<Camera> all = new List<Camera>();
+		public bool orthographic;
+		public float orthographicSize = 5f;
+		public float fieldOfView = 60f;
+		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 
-        public bool orthographic;
-        public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
+		public Camera()
+		{
+			all.Add(this);
+		}
 
-        public Camera()
-        {
-            all.Add(this);
-        }
+		/// <summary>The first enabled camera, on an active object, tagged MainCamera.</summary>
+		public static Camera main
+		{
+			get
+			{
+				all.RemoveAll(c => c == null);
+				foreach (var c in all)
+					if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera")
+						return c;
+				return null;
+			}
+		}
 
-        /// <summary>The first enabled camera, on an active object, tagged MainCamera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                all.RemoveAll(c => c == null);
-                foreach (var c in all)
-                    if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera")
-                        return c;
-                return null;
-            }
-        }
+		public float aspect
+		{
+			get { return (float)Screen.width / Screen.height; }
+		}
 
-        public float aspect
-        {
-            get { return (float)Screen.width / Screen.height; }
-        }
+		// Half the view's height, in world units, at distance d in front of the camera.
+		float HalfHeight(float d)
+		{
+			return orthographic ? orthographicSize : d * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360);
+		}
 
-        // Half the view's height, in world units, at distance d in front of the camera.
-        float HalfHeight(float d)
-        {
-            return orthographic ? orthographicSize : d * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360);
-        }
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 c = transform.position;
+			float d = position.z - c.z;
+			float h = HalfHeight(d);
+			float vx = (position.x - c.x) / (2 * h * aspect) + 0.5f;
+			float vy = (position.y - c.y) / (2 * h) + 0.5f;
+			return new Vector3(vx * Screen.width, vy * Screen.height, d);
+		}
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 c = transform.position;
-            float d = position.z - c.z;
-            float h = HalfHeight(d);
-            float vx = (position.x - c.x) / (2 * h * aspect) + 0.5f;
-            float vy = (position.y - c.y) / (2 * h) + 0.5f;
-            return new Vector3(vx * Screen.width, vy * Screen.height, d);
-        }
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			Vector3 c = transform.position;
+			float h = HalfHeight(position.z);
+			return new Vector3(c.x + (position.x - 0.5f) * 2 * h * aspect, c.y + (position.y - 0.5f) * 2 * h, c.z + position.z);
+		}
 
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Vector3 c = transform.position;
-            float h = HalfHeight(position.z);
-            return new Vector3(c.x + (position.x - 0.5f) * 2 * h * aspect, c.y + (position.y - 0.5f) * 2 * h, c.z + position.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
-        }
-    }
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
+		}
+	}
 }

@@ -75,6 +75,9 @@ namespace UnityEngine
 			LayerMask.ClearSettings();
 			Application.internetReachability = NetworkReachability.NotReachable;
 			QuitRequested = false;
+			InputDevice.Reset();
+			AudioListener.volume = 1f;
+			AudioListener.pause = false;
 		}
 
 		// Makes startScene active, lets createStartObjects build the first objects (their Awake runs there),
@@ -116,6 +119,7 @@ namespace UnityEngine
 		static void Frame()
 		{
 			Time.BeginFrame();
+			InputDevice.NextFrame();
 			RunStarts();
 			s_FixedAccumulator += Time.deltaTime;
 			while (s_FixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.fixedDeltaTime > 0f)
@@ -128,6 +132,8 @@ namespace UnityEngine
 			}
 			RunPhase(m => Lifecycle.Of(m).Update);
 			RunPhase(m => Lifecycle.Of(m).LateUpdate);
+			foreach (Event e in InputDevice.guiEvents) { Event.current = e; RunPhase(m => Lifecycle.Of(m).OnGUI); }
+			Event.current = null;
 			Lifecycle.Call(LateFrame);
 			EndOfFrame();
 			SceneManager.RunPendingLoad();

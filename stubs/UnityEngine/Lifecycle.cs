@@ -10,7 +10,7 @@ namespace UnityEngine
 		internal sealed class Messages
 		{
 			public MethodInfo Awake, OnEnable, Start, OnDisable, OnDestroy;
-			public Action Update, LateUpdate, FixedUpdate;
+			public Action Update, LateUpdate, FixedUpdate, OnGUI;
 		}
 
 		static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
@@ -48,6 +48,7 @@ namespace UnityEngine
 				Update = Bind(mb, Find(t, "Update", false)),
 				LateUpdate = Bind(mb, Find(t, "LateUpdate", false)),
 				FixedUpdate = Bind(mb, Find(t, "FixedUpdate", false)),
+				OnGUI = Bind(mb, Find(t, "OnGUI", false)),
 			};
 		}
 

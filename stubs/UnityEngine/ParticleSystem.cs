@@ -4,85 +4,85 @@
 
 namespace UnityEngine
 {
-    public sealed class ParticleSystem : Component
-    {
-        public float duration = 5f;
-        public bool loop = true;
-        public bool playOnAwake = true;
+	public sealed class ParticleSystem : Component
+	{
+		public float duration = 5f;
+		public bool loop = true;
+		public bool playOnAwake = true;
 
-        MinMaxGradient startColor;
-        float startClock = Upkeep.playTime;
-        // Null until Play or Stop is called: then it plays as playOnAwake says.
-        bool? played;
+		MinMaxGradient startColor;
+		float startClock = Time.time;
+		// Null until Play or Stop is called: then it plays as playOnAwake says.
+		bool? played;
 
-        public bool isPlaying
-        {
-            get { return (played ?? playOnAwake) && (loop || Upkeep.playTime - startClock < duration); }
-        }
+		public bool isPlaying
+		{
+			get { return (played ?? playOnAwake) && (loop || Time.time - startClock < duration); }
+		}
 
-        public bool isStopped
-        {
-            get { return !isPlaying; }
-        }
+		public bool isStopped
+		{
+			get { return !isPlaying; }
+		}
 
-        public void Play()
-        {
-            if (isPlaying) return;
-            played = true;
-            startClock = Upkeep.playTime;
-        }
+		public void Play()
+		{
+			if (isPlaying) return;
+			played = true;
+			startClock = Time.time;
+		}
 
-        public void Stop()
-        {
-            played = false;
-        }
+		public void Stop()
+		{
+			played = false;
+		}
 
-        public MainModule main
-        {
-            get { return new MainModule(this); }
-        }
+		public MainModule main
+		{
+			get { return new MainModule(this); }
+		}
 
-        /// <summary>A view on its system: writes go to the system, even through a copy.</summary>
-        public struct MainModule
-        {
-            readonly ParticleSystem system;
+		/// <summary>A view on its system: writes go to the system, even through a copy.</summary>
+		public struct MainModule
+		{
+			readonly ParticleSystem system;
 
-            internal MainModule(ParticleSystem system)
-            {
-                this.system = system;
-            }
+			internal MainModule(ParticleSystem system)
+			{
+				this.system = system;
+			}
 
-            public MinMaxGradient startColor
-            {
-                get { return system.startColor; }
-                set { system.startColor = value; }
-            }
+			public MinMaxGradient startColor
+			{
+				get { return system.startColor; }
+				set { system.startColor = value; }
+			}
 
-            public float duration
-            {
-                get { return system.duration; }
-            }
+			public float duration
+			{
+				get { return system.duration; }
+			}
 
-            public bool loop
-            {
-                get { return system.loop; }
-                set { system.loop = value; }
-            }
-        }
+			public bool loop
+			{
+				get { return system.loop; }
+				set { system.loop = value; }
+			}
+		}
 
-        public struct MinMaxGradient
-        {
-            public Color color;
+		public struct MinMaxGradient
+		{
+			public Color color;
 
-            public MinMaxGradient(Color color)
-            {
-                this.color = color;
-            }
+			public MinMaxGradient(Color color)
+			{
+				this.color = color;
+			}
 
-            public static implicit operator MinMaxGradient(Color color)
-            {
-                return new MinMaxGradient(color);
-            }
-        }
-    }
+			public static implicit operator MinMaxGradient(Color color)
+			{
+				return new MinMaxGradient(color);
+			}
+		}
+	}
 }

@@ -3,24 +3,24 @@
 
 namespace UnityEngine
 {
-    public sealed class Sprite : Object
-    {
-    }
+	public sealed class Sprite : Object
+	{
+	}
 
-    public sealed class Font : Object
-    {
-    }
+	public sealed class Font : Object
+	{
+	}
 
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-        public int sortingOrder;
-    }
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public int sortingOrder;
+	}
 
-    public sealed class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
-        public bool flipX;
-    }
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX;
+	}
 }
