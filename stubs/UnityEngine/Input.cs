@@ -46,7 +46,6 @@ namespace UnityEngine
 			float value;
 			return InputDevice.axes.TryGetValue(name, out value) ? value : 0f;
 		}
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 	}
 
 	/// <summary>
