@@ -79,6 +79,8 @@ public class BehaviorTreeTests
         int ticks = 0;
         var a = Logged("a", 0.25f);
         a.OnAct(() => ticks++);
+        // A stopped child would be restarted while the parallel runs; this one runs once.
+        a.OnStop(() => a.startCondition = BhvBase.False);
         var par = BhvBase.Parallel(a, Logged("b", 0.5f));
         par.OnStop(() => log.Add("par-"));
         bool once = true;
