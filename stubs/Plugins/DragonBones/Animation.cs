@@ -1,0 +1,79 @@
+// Stands in for the DragonBones runtime's Animation: plays one animation state at a time on an
+// armature, by name, and advances it with the armature's clock.
+using System.Collections.Generic;
+
+namespace DragonBones
+{
+    public class Animation
+    {
+        public float timeScale = 1;
+        readonly Armature _armature;
+        AnimationState _lastState;
+
+        internal Animation(Armature armature)
+        {
+            _armature = armature;
+        }
+
+        public Dictionary<string, AnimationData> animations { get { return _armature.armatureData.animations; } }
+        public List<string> animationNames { get { return _armature.armatureData.animationNames; } }
+        public AnimationState lastAnimationState { get { return _lastState; } }
+        public string lastAnimationName { get { return _lastState != null ? _lastState.name : null; } }
+        public bool isPlaying { get { return _lastState != null && _lastState.isPlaying; } }
+        public bool isCompleted { get { return _lastState != null && _lastState.isCompleted; } }
+
+        /// <summary>
+        /// Starts the named animation from its beginning, replacing the current one. playTimes -1
+        /// takes the animation's own count, 0 loops forever. Returns null for a name the armature
+        /// does not have; an armature without data is a blank placeholder that plays any name for
+        /// zero seconds. The fade itself is only looks and is not modelled.
+        /// </summary>
+        public AnimationState FadeIn(string animationName, float fadeInTime = -1, int playTimes = -1, int layer = 0, string group = null, AnimationFadeOutMode fadeOutMode = AnimationFadeOutMode.SameLayerAndGroup)
+        {
+            AnimationData data = null;
+            if (_armature.armatureData.animations.Count > 0 && !_armature.armatureData.animations.TryGetValue(animationName, out data))
+            {
+                return null;
+            }
+            if (_lastState != null)
+            {
+                _lastState.Stop();
+            }
+            _lastState = new AnimationState(_armature, animationName, data, playTimes < 0 ? (data != null ? data.playTimes : 1) : playTimes);
+            return _lastState;
+        }
+
+        /// <summary>Plays the named animation at once; without a name resumes the last one, or starts the first.</summary>
+        public AnimationState Play(string animationName = null, int playTimes = -1)
+        {
+            if (string.IsNullOrEmpty(animationName))
+            {
+                if (_lastState != null && !_lastState.isCompleted)
+                {
+                    _lastState.Play();
+                    return _lastState;
+                }
+                if (animationNames.Count == 0) return null;
+                animationName = animationNames[0];
+            }
+            return FadeIn(animationName, 0, playTimes);
+        }
+
+        /// <summary>Pauses the last animation (only if it has the given name, when one is given).</summary>
+        public void Stop(string animationName = null)
+        {
+            if (_lastState != null && (animationName == null || animationName == _lastState.name))
+            {
+                _lastState.Stop();
+            }
+        }
+
+        internal void AdvanceTime(float passedTime)
+        {
+            if (_lastState != null)
+            {
+                _lastState.AdvanceTime(passedTime * timeScale);
+            }
+        }
+    }
+}
