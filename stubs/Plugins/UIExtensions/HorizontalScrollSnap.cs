@@ -1,6 +1,5 @@
 // Stands in for Unity UI Extensions' HorizontalScrollSnap: the pages of ScrollSnapBase side by side,
 // one container width apart.
-using UnityEngine;
 
 namespace UnityEngine.UI.Extensions
 {

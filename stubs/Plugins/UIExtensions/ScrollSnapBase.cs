@@ -1,7 +1,6 @@
 // Stands in for Unity UI Extensions' ScrollSnapBase: pages are the children of _screensContainer;
 // one is current; going to a page reports the change and the end of the snap at once (nothing slides).
 using System;
-using UnityEngine;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI.Extensions

@@ -1,6 +1,5 @@
 // Stands in for Unity UI Extensions' UIVerticalScroller, with the game's own GetResultsIndex(): the
 // children of _scrollingPanel are the elements, one of which is focused (nothing scrolls).
-using UnityEngine;
 
 namespace UnityEngine.UI.Extensions
 {
