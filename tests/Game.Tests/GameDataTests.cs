@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using GameBasic;
+using GameBasic.IO;
+using Jalderio;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Starts the game data (GameResInfo, UserData) in a fresh data folder.</summary>
+public static class GameDataStart
+{
+    public static string Boot()
+    {
+        Engine.Reset();
+        Engine.DataFolder = Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Engine.DataFolder);
+        GameResInfo.Init();
+        UserData.Init();
+        PoolingTask.WaitAll();
+        return Path.Combine(Engine.DataFolder, "DefaultUser.json");
+    }
+}
+
+public class GameDataTests
+{
+    [Fact]
+    public void FreshStartCreatesAndSavesDefaultUser()
+    {
+        string save = GameDataStart.Boot();
+        Assert.True(File.Exists(save));
+        var user = UserData.Load();
+        Assert.Equal(200f, user.gold);
+        Assert.Equal(8, user.energy);
+        Assert.Equal(0, user.skin);
+        Assert.Equal(new[] { 0 }, user.unlockedSkin);
+        Assert.Equal(new[] { 0, 1 }, user.unlockedSkill);
+        Assert.Equal(GameResInfo.instance.levelInfos.Count, user.levelDatas.Count);
+        Assert.Equal("A0-1", user.levelDatas[0].id);
+        Assert.All(user.levelDatas, d => Assert.Equal(d.id == "A0-1", d.unlock));
+    }
+
+    [Fact]
+    public void DamagedSaveMakesNewUser()
+    {
+        string save = GameDataStart.Boot();
+        UserData.instance.gold = 999;
+        UserData.instance.Save();
+        File.WriteAllText(save, "{\"gold\": 5, \"levelDatas\": [");
+        UserData.Init();
+        PoolingTask.WaitAll();
+        Assert.Equal(200f, UserData.instance.gold);
+        Assert.Equal(200f, UserData.Load().gold);
+    }
+
+    [Fact]
+    public void LevelRules()
+    {
+        GameDataStart.Boot();
+        var res = GameResInfo.instance;
+        Assert.Equal("A2-3", GameResInfo.ToLevelName(2, 3));
+        Assert.Equal("A1-1", res.GetNextLevelInfo(res.GetLevelInfo("A0-2")).id); // world 0 has no boss
+        Assert.Null(res.GetNextLevelInfo(res.GetLevelInfo("A1-2")));              // world 1 ends with its boss
+        Assert.Equal("A2-1", res.GetNextLevelInfo(res.GetBossLevelInfo(1)).id);
+        Assert.Equal(2, res.GetLevelInfoChallenge("A1-2").bossKeyCount);
+        Assert.True(res.GetLevelInfoReward("A1-2").isReward);
+        Assert.False(res.HasRewardLevel("A1-1"));
+        Assert.True(GameResInfo.IsChallengeLevel("A1-2Challenge"));
+        Assert.Equal(3, res.GetBossKeyCount(1));
+        Assert.Equal(new[] { 2, 3, -1 }, GameResInfo.ParseSceneName("A2-3"));
+        Assert.Equal(new[] { 1, -1, -1 }, GameResInfo.ParseSceneName("A1-Boss"));
+        Assert.Equal(new[] { 1, 2, 1 }, GameResInfo.ParseSceneName("A1-2challenge"));
+        Assert.Equal(new[] { 2, 12, 1 }, GameResInfo.ParseSceneName("A2-12challenge"));
+        Assert.Throws<IndexOutOfRangeException>(() => GameResInfo.ParseSceneName("A2"));
+    }
+
+    [Fact]
+    public void CsvTableParsedAndLocalized()
+    {
+        var rows = new CvsData("id,name,money\r\n3,Kindling,2.5\r\n7,Bubble,0\r\n").Parse<PlayerSkinDataTxt>().datas;
+        Assert.Equal(2, rows.Count);
+        Assert.Equal(7, rows[1].id);
+        Assert.Equal("Kindling", rows[0].name);
+        Assert.Equal(2.5f, rows[0].money);
+
+        GameDataStart.Boot();
+        var res = GameResInfo.instance;
+        Assert.Equal("Magic Bubble", res.playerSkillInfoDic[2].localization.name);
+        Assert.Equal("Born 1", res.levelInfoDic["A0-1"].localization.name);
+        res.InitText(Language.Chinese_ZH);
+        Assert.Equal("魔法泡泡", res.playerSkillInfoDic[2].localization.name);
+        Assert.Equal(18f, res.productDataDic[2].localization.money);
+        Assert.Equal("漂浮 1 挑战", res.levelInfoDic["A1-1challenge"].localization.name);
+    }
+}
