@@ -84,6 +84,7 @@ public class GameDataTests
 
         GameDataStart.Boot();
         var res = GameResInfo.instance;
+        res.InitText(Language.English_US); // a new user's LanageIndex 0 set the language to Chinese_ZH without reloading
         Assert.Equal("Magic Bubble", res.playerSkillInfoDic[2].localization.name);
         Assert.Equal("Born 1", res.levelInfoDic["A0-1"].localization.name);
         res.InitText(Language.Chinese_ZH);
