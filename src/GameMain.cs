@@ -37,6 +37,9 @@ public class GameMain : MonoBehaviour
 	{
 		instance = this;
 		DontDestroyOnLoad(gameObject);
+
+		GameResInfo.Init();
+		UserData.Init();
 	}
 
 	public static void Quit()

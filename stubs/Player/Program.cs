@@ -45,6 +45,8 @@ public class ConsolePlayer
 
     public void Stop()
     {
+        // Saves queued on the background worker are written before the player ends.
+        GameBasic.PoolingTask.WaitAll();
     }
 
     /// <summary>Runs one command line; false once the player should stop.</summary>
