@@ -45,12 +45,12 @@ public class IAPStore : MonoBehaviour, IStoreListener {
 		var _buildInstance = ConfigurationBuilder.Instance(builder);
 		Debug.Log ("IAP:开始装载商品");
 		for (int i = 0; i < productData.Count; i++) {
-			_buildInstance.AddProduct(productData[i].IAPproductid,productData[i].IAPproductType);
+			_buildInstance.AddProduct(productData[i].IAPproductid,(ProductType)productData[i].IAPproductType);
 
 		}
 		for (int i = 0; i < skinData.Count; i++) {
-			if (skinData [i].IAPproductType == ProductType.Consumable) {
-				_buildInstance.AddProduct (skinData [i].IAPproductid, skinData [i].IAPproductType);
+			if ((ProductType)skinData [i].IAPproductType == ProductType.Consumable) {
+				_buildInstance.AddProduct (skinData [i].IAPproductid, (ProductType)skinData [i].IAPproductType);
 			}
 		}
 		UnityPurchasing.Initialize(this,_buildInstance);

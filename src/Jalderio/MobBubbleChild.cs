@@ -1,5 +1,4 @@
 using BehaviorTree;
-using Com.Jalderio.PlatformerAction;
 using DragonBones;
 using GameBasic;
 using UnityEngine;

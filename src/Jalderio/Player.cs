@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using BehaviorTree;
 using GameBasic;
-using SmartLocalization;
-using SerializableClass;
 using DragonBones;
 
 namespace Jalderio

@@ -1,7 +1,4 @@
-using GameBasic.Utility;
-using GameBasic.Define;
 using GameBasic.IO;
-using GameBasic.StateMachine;
 using TeamUtility.IO;
 using UnityEngine;
 

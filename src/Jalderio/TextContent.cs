@@ -145,7 +145,7 @@ namespace Jalderio
                 }
             };
 
-            if(GameResInfo.instance.language == Language.TraditionalChinese || GameResInfo.instance.language == Language.Japanese_JP)
+            if(GameResInfo.instance.language == Language.Chinese_Hk || GameResInfo.instance.language == Language.Japanese_JP)
             {
                 textContent.font = Resources.Load<Font>("Font_Ch_Jp");
             }

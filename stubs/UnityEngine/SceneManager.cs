@@ -23,6 +23,15 @@ namespace UnityEngine.SceneManagement
 		internal string m_Name;
 		public string name => m_Name;
 		public bool IsValid() => m_Name != null;
+
+		// The live root objects of the active scene (those kept by DontDestroyOnLoad are not in it).
+		public GameObject[] GetRootGameObjects()
+		{
+			var roots = new System.Collections.Generic.List<GameObject>();
+			foreach (GameObject go in Engine.AllLiveObjects)
+				if (!go.m_DontDestroy && go.transform.parent == null) roots.Add(go);
+			return roots.ToArray();
+		}
 	}
 
 	public static class SceneManager

@@ -81,7 +81,7 @@ namespace Jalderio.UI
 
             btnBuy.onClick.AddListener(ClickDispatch);
 
-            if(GameResInfo.instance.language == Language.Chinese_CN || GameResInfo.instance.language == Language.Japanese_JP)
+            if(GameResInfo.instance.language == Language.Chinese_ZH || GameResInfo.instance.language == Language.Japanese_JP)
             {
                 textTitle.font = Resources.Load<Font>("Font_Ch_Jp");
             }else

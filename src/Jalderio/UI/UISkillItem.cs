@@ -41,7 +41,7 @@ namespace Jalderio.UI
                     skillIntroduce.text = skillcontent.ToString();
                 }
 
-                if(GameResInfo.instance.language == Language.Chinese_CN || GameResInfo.instance.language == Language.Japanese_JP)
+                if(GameResInfo.instance.language == Language.Chinese_ZH || GameResInfo.instance.language == Language.Japanese_JP)
                 {
                     skillIntroduce.font = Resources.Load<Font>("Font_Ch_Jp");
                 }else
