@@ -144,4 +144,43 @@ public class ContactTests
         Assert.Equal(1f, go.transform.position.y, 3);
         Assert.Equal(Vector2.zero, go.GetComponent<Rigidbody2D>().velocity);
     }
+
+    [Fact]
+    public void TriggerCheckerTellsEnterAndExitOfItsTagsOnly()
+    {
+        Boot();
+        var checker = Box<TriggerChecker>("Sign", 0, 0, 2, 2);
+        checker.GetComponent<Collider2D>().isTrigger = true;
+        var handler = checker.CheckTag("Player");
+        var events = new List<TriggerEvent>();
+        handler.callback = (c, e) => events.Add(e);
+        var hero = Box<Rigidbody2D>("Hero", 0, 0.5f, 1, 1, "Player", "Player");
+        Box<Rigidbody2D>("Mob", 0, 0, 1, 1, "Monster", "Monster");
+        Engine.Step(3);
+        Assert.True(handler.Touch && handler.IsTouch());
+        Object.Destroy(hero.gameObject);
+        Engine.Step(1);
+        Assert.False(handler.IsTouch());
+        Assert.Equal(new[] { TriggerEvent.Enter, TriggerEvent.Exit }, events);
+    }
+
+    [Fact]
+    public void FireCheckerFeelsOnlyFireBulletsWhileChecking()
+    {
+        Boot();
+        var fire = Box<FireChecker>("Pillar", 0, 0, 1, 2);
+        fire.GetComponent<Collider2D>().isTrigger = true;
+        fire.Init();
+        var shot = Box<Bullet>("Shot", 0, 0, 0.5f, 0.5f);
+        shot.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        Engine.Step(2);
+        Assert.False(fire.touchFire);
+        shot.damageType = Bullet.DamageType.Fire;
+        fire.check = false;
+        Engine.Step(2);
+        Assert.False(fire.touchFire);
+        fire.check = true;
+        Engine.Step(1);
+        Assert.True(fire.touchFire);
+    }
 }
