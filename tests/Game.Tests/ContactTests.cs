@@ -183,4 +183,21 @@ public class ContactTests
         Engine.Step(1);
         Assert.True(fire.touchFire);
     }
+
+    [Fact]
+    public void ColliderCheckerFindsTheMaskedBodyInTheSavedArea()
+    {
+        Boot();
+        var eye = Box<BoxCollider2D>("Eye", 0, 0, 4, 2);
+        eye.isTrigger = true;
+        var hero = Box<BoxCollider2D>("Hero", 1, 0, 1, 1, "Player");
+        Box<BoxCollider2D>("Rock", -1, 0, 1, 1, "Ground");
+        var checker = new ColliderChecker2D { trigger = eye, layerMask = LayerMask.GetMask("Player") };
+        checker.SaveBound();
+        Assert.Equal(1, checker.CastCheck());
+        Assert.Same(hero, checker.hitsBuffer[0].collider);
+        eye.transform.position = new Vector3(10, 0, 0);
+        Assert.Equal(0, checker.CastCheck());
+        Assert.Equal(1, checker.CastCheckSavedBound());
+    }
 }
