@@ -6,6 +6,7 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
+		Escape = 27,
 		X = 120,
 	}
 

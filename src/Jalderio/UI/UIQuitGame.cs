@@ -17,7 +17,7 @@ namespace Jalderio.UI
         void Start()
         {
             // Quit goes straight to GameMain.Quit with no further prompt.
-            btn_Quit.onClick.AddListener(Jalderio.GameMain.Quit);
+            btn_Quit.onClick.AddListener(GameMain.Quit);
             btn_Back.onClick.AddListener(Close);
         }
         void OnEnable()
