@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using GameBasic.IO;
+using GameBasic.UI;
+using TeamUtility.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests
+{
+	static MenuManager manager;
+
+	// A root canvas with its MenuManager and three inactive menu templates: A, B and a popup P.
+	static void Boot()
+	{
+		Engine.Reset();
+		Engine.Boot("Test", () =>
+		{
+			var canvas = new GameObject("Canvas");
+			canvas.AddComponent<RectTransform>();
+			manager = canvas.AddComponent<MenuManager>();
+			foreach (string name in new[] { "A", "B", "P" })
+			{
+				var template = new GameObject(name);
+				template.SetActive(false);
+				manager.menuPrefabs.Add(template.AddComponent<Menu>());
+			}
+		});
+		Engine.Step();
+	}
+
+	static Menu Prefab(string name) { return manager.menuPrefabs.Find(p => p.name == name); }
+
+	[Fact]
+	public void StackOpensPopsUpAndClosesOnBackKey()
+	{
+		Boot();
+		Assert.Same(manager, MenuManager.Root);
+		Menu a = manager.Open(0);
+		Menu b = manager.Open("B");
+		Assert.False(a.gameObject.activeSelf);
+		Menu p = manager.Popup(Prefab("P"));
+		Assert.Equal(3, manager.Count);
+		Assert.Same(p, manager.Top());
+		Assert.True(b.gameObject.activeSelf);
+		Assert.True(p.isPopUp);
+		UIEmptyPanel panel = p.popPanel;
+		Assert.NotNull(panel);
+
+		InputDevice.PressKeyOneFrame(KeyCode.Escape);
+		Engine.Step();
+		Assert.Same(b, manager.Top());
+		Assert.True(p == null && panel == null);
+
+		manager.CloseTopMenu();
+		Engine.Step();
+		Assert.True(b == null);
+		Assert.Same(a, manager.Top());
+		Assert.True(a.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BackKeyGoesToTheHandlerInsteadOfClosing()
+	{
+		Boot();
+		Menu a = manager.Open(0);
+		var backs = new List<Menu>();
+		a.backEventHandler = backs.Add;
+		InputDevice.PressKeyOneFrame(KeyCode.Escape);
+		Engine.Step();
+		Assert.Equal(new[] { a }, backs);
+		Assert.Same(a, manager.Top());
+	}
+
+	[Fact]
+	public void OpenNextFollowsTheTopMenusPrefabAndCloseAllEmpties()
+	{
+		Boot();
+		manager.Open("A");
+		Assert.Equal("B", manager.OpenNext().name);
+		Assert.Null(manager.Popup(Prefab("P"), false).popPanel);
+		manager.CloseAll();
+		Engine.Step();
+		Assert.Equal(0, manager.Count);
+		Assert.Null(manager.Top());
+	}
+
+	[Fact]
+	public void VirtualButtonTapPressesTheMobileButton()
+	{
+		Engine.Reset();
+		VirtualButton jump = null;
+		Engine.Boot("Test", () =>
+		{
+			var input = new GameObject("Input").AddComponent<InputManager>();
+			var mobile = new InputConfiguration { name = "Mobile" };
+			mobile.axes.Add(new AxisConfiguration { name = "Jump", type = InputType.Button });
+			input.inputConfigurations.Add(mobile);
+			InputManager.SetInputConfiguration("Mobile", PlayerID.One);
+			var go = new GameObject("JumpButton");
+			go.AddComponent<Button>();
+			jump = go.AddComponent<VirtualButton>();
+			jump.buttonName = "Jump";
+		});
+		jump.button.onClick.Invoke();
+		Engine.Step();
+		Assert.True(InputManager.GetButtonDown("Jump"));
+		Engine.Step();
+		Assert.False(InputManager.GetButton("Jump"));
+	}
+
+	static UnityToJavaClass Bridge()
+	{
+		Engine.Reset();
+		Engine.Boot("Test", () => new GameObject("UnityToJavaClass").AddComponent<UnityToJavaClass>());
+		return UnityToJavaClass.instance;
+	}
+
+	[Fact]
+	public void RefusedAdCallsTheFailCallback()
+	{
+		var calls = new List<string>();
+		UnityToJavaClass._ADSmentSuccess = () => calls.Add("success");
+		UnityToJavaClass._ADSmentFail = () => calls.Add("fail");
+		Bridge().UnityMessageToJava("RewardVideoAd");
+		Assert.Equal(new[] { "fail" }, calls);
+	}
+
+	[Fact]
+	public void PaidPaymentCallsTheSuccessCallback()
+	{
+		var calls = new List<string>();
+		UnityToJavaClass._GooglePaySuccess = () => calls.Add("success");
+		UnityToJavaClass._GooglePayFail = () => calls.Add("fail");
+		UnityToJavaClass bridge = Bridge();
+		PhonePlatform.TestPayNextPayment();
+		bridge.UnityToGooglePayMessage("gold_1");
+		bridge.UnityToGooglePayMessage("gold_1");
+		Assert.Equal(new[] { "success", "fail" }, calls);
+	}
+}
