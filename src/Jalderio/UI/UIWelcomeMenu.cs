@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GameBasic.UI;
-using DG.Tweening;
 using UnityEngine.SceneManagement;
 
 namespace Jalderio.UI
