@@ -24,6 +24,8 @@ public class MenuTests
 				var template = new GameObject(name);
 				template.SetActive(false);
 				manager.menuPrefabs.Add(template.AddComponent<Menu>());
+				// B holds its own content manager, which must not become the Root.
+				if (name == "B") template.AddComponent<MenuManager>();
 			}
 		});
 		Engine.Step();
@@ -38,6 +40,7 @@ public class MenuTests
 		Assert.Same(manager, MenuManager.Root);
 		Menu a = manager.Open(0);
 		Menu b = manager.Open("B");
+		Assert.Same(manager, MenuManager.Root);
 		Assert.False(a.gameObject.activeSelf);
 		Menu p = manager.Popup(Prefab("P"));
 		Assert.Equal(3, manager.Count);
@@ -137,5 +140,17 @@ public class MenuTests
 		bridge.UnityToGooglePayMessage("gold_1");
 		bridge.UnityToGooglePayMessage("gold_1");
 		Assert.Equal(new[] { "success", "fail" }, calls);
+	}
+
+	[Fact]
+	public void SystemStatShowsFrameRatePlatformAndDebugText()
+	{
+		Engine.Reset();
+		SimpleSystemStat stat = null;
+		Engine.Boot("Test", () => stat = Object.Instantiate(Resources.Load<SimpleSystemStat>("UI_FPS")));
+		stat.platfromText = "PC";
+		stat.debugText = "loading";
+		Engine.Step(60);
+		Assert.Equal("FPS: 60\nPC\nloading", stat.text.text);
 	}
 }
