@@ -112,6 +112,32 @@ public class MenuTests
 		Assert.False(InputManager.GetButton("Jump"));
 	}
 
+	[Fact]
+	public void JoystickDragSetsTheMobileAxisUntilReleased()
+	{
+		Engine.Reset();
+		Engine.Boot("Test", () =>
+		{
+			var input = new GameObject("Input").AddComponent<InputManager>();
+			var mobile = new InputConfiguration { name = "Mobile" };
+			mobile.axes.Add(new AxisConfiguration { name = "Horizontal", type = InputType.AnalogAxis });
+			input.inputConfigurations.Add(mobile);
+			InputManager.SetInputConfiguration("Mobile", PlayerID.One);
+			var stick = new GameObject("VirtualJoystick");
+			stick.AddComponent<RectTransform>();
+			stick.transform.position = new Vector3(200, 200, 0);
+			stick.AddComponent<VirtualJoystick>();
+		});
+		InputDevice.Drag(new Vector2(200, 200), new Vector2(400, 200), 2);
+		Engine.Step(2);
+		Assert.Equal(1f, InputManager.GetAxis("Horizontal"));
+		Engine.Step(2);
+		Assert.Equal(0f, InputManager.GetAxis("Horizontal"));
+		InputDevice.Drag(new Vector2(600, 200), new Vector2(800, 200), 2);
+		Engine.Step(3);
+		Assert.Equal(0f, InputManager.GetAxis("Horizontal"));
+	}
+
 	static UnityToJavaClass Bridge()
 	{
 		Engine.Reset();
