@@ -4,15 +4,20 @@ using UnityEngine.SceneManagement;
 
 using GameBasic;
 using Jalderio;
+using Jalderio.UI;
 
 /// <summary>
-/// The game's start: the one object of the start scene. It keeps itself across scene loads.
+/// The game's start: the one object of the start scene. It loads the game data and keeps itself
+/// across scene loads; on each scene load it indexes the placement objects and runs initActions.
 /// </summary>
 public class GameMain : MonoBehaviour
 {
 	public static GameMain instance;
 
 	public const string START_SCENE = "StartScene";
+	public const string PL_PREFIX = "PL_";
+	/// <summary>How far outside the camera area a position may go before it has left the world.</summary>
+	public const float BOARD_MARGIN = 10;
 
 	/// <summary>
 	/// Actions registered at load time; they run after each scene load, once the level's placement
@@ -22,6 +27,10 @@ public class GameMain : MonoBehaviour
 	public static PlatformType platform = PlatformType.PC;
 
 	public bool _IsJapanJalderio;
+	public Player player;
+	public CamControl camCtrl;
+	public WeatherThunder weatherThunder;
+	/// <summary>The parent of the objects created at run time in the scene; a new one each scene.</summary>
 	public GameObject worldRoot;
 	/// <summary>The scene's placement objects (PL_*) by name.</summary>
 	public Dictionary<string, GameObject> plObjectsDIC = new Dictionary<string, GameObject>();
@@ -40,6 +49,53 @@ public class GameMain : MonoBehaviour
 
 		GameResInfo.Init();
 		UserData.Init();
+
+		SceneManager.sceneLoaded += OnSceneLoaded;
+		InitScene();
+	}
+
+	void OnDestroy()
+	{
+		SceneManager.sceneLoaded -= OnSceneLoaded;
+	}
+
+	void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+	{
+		InitScene();
+		initActions.ForEach(a => a());
+	}
+
+	void InitScene()
+	{
+		plObjectsDIC.Clear();
+		foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+		{
+			IndexPlacements(root.transform);
+		}
+		worldRoot = new GameObject("WorldRoot");
+		Camera cam = Camera.main;
+		camCtrl = cam != null ? cam.GetComponent<CamControl>() : null;
+	}
+
+	void IndexPlacements(Transform t)
+	{
+		if (t.name.StartsWith(PL_PREFIX))
+		{
+			plObjectsDIC[t.name] = t.gameObject;
+		}
+		foreach (Transform child in t)
+		{
+			IndexPlacements(child);
+		}
+	}
+
+	/// <summary>
+	/// Back to the start: every menu is closed and the first one opened again.
+	/// </summary>
+	public void Restart()
+	{
+		Paused = false;
+		UIMain.instance.Restart();
 	}
 
 	public static void Quit()
@@ -50,5 +106,31 @@ public class GameMain : MonoBehaviour
 	public static bool IsStartScene()
 	{
 		return SceneManager.GetActiveScene().name == START_SCENE;
+	}
+
+	/// <summary>
+	/// Back to the menus' background scene; the level's music stops with it when asked.
+	/// </summary>
+	public static void LoadBackGroundScene(bool stopMusic)
+	{
+		if (stopMusic && AudioManager.instance != null)
+		{
+			AudioManager.instance.StopBGM();
+		}
+	}
+
+	/// <summary>
+	/// A position has left the world when it is further than BOARD_MARGIN outside the camera area
+	/// at the sides or below it.
+	/// </summary>
+	public static bool IsExeedMaxBoard(Vector3 position)
+	{
+		if (instance == null || instance.camCtrl == null || instance.camCtrl.area.width == 0)
+		{
+			return false;
+		}
+		Rect area = instance.camCtrl.area;
+		return position.x < area.xMin - BOARD_MARGIN || position.x > area.xMax + BOARD_MARGIN
+			|| position.y < area.yMin - BOARD_MARGIN;
 	}
 }
