@@ -13,6 +13,8 @@ public class DBEventTest : MonoBehaviour
 	void Start ()
 	{
 		GetComponent<Rigidbody2D>().velocity = new Vector2(-2,0);
+		armatureComponent = GetComponent<UnityArmatureComponent>();
+		armatureComponent.AddDBEventListener(EventObject.FRAME_EVENT, AnimEvent);
 	}
 	
 	// Update is called once per frame

@@ -70,11 +70,25 @@ public class ConsolePlayer
             case "find":
                 Find(arg);
                 break;
+            case "drag":
+                Drag(words);
+                break;
             default:
                 Error("unknown command: " + words[0]);
                 break;
         }
         return !Engine.QuitRequested;
+    }
+
+    /// <summary>drag X1 Y1 X2 Y2 [FRAMES]: a left-button mouse drag in screen pixels (origin bottom-left) over the coming frames.</summary>
+    void Drag(string[] words)
+    {
+        var n = new float[] { 0, 0, 0, 0, 1 };
+        bool ok = words.Length == 5 || words.Length == 6;
+        for (int i = 1; ok && i < words.Length; i++)
+            ok = float.TryParse(words[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out n[i - 1]);
+        if (!ok) { Error("drag takes X1 Y1 X2 Y2 [FRAMES]"); return; }
+        InputDevice.Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), (int)n[4]);
     }
 
     void Find(string name)
