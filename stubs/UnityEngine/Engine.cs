@@ -84,11 +84,23 @@ namespace UnityEngine
 		// then runs the [RuntimeInitializeOnLoadMethod] methods; Start runs in the first frame.
 		public static void Boot(string startScene, Action createStartObjects)
 		{
+			LoadScriptAssemblies();
 			RunInitializeMethods(RuntimeInitializeLoadType.BeforeSceneLoad);
 			SceneManager.LoadNow(startScene);
 			createStartObjects?.Invoke();
 			SceneManager.RaiseLoaded();
 			RunInitializeMethods(RuntimeInitializeLoadType.AfterSceneLoad);
+		}
+
+		// As in the engine, the scripts are loaded before the first scene names their types: the
+		// assemblies referenced by one that uses the engine (the player's or a test's).
+		static void LoadScriptAssemblies()
+		{
+			string self = typeof(Engine).Assembly.GetName().Name;
+			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+				if (Array.Exists(asm.GetReferencedAssemblies(), r => r.Name == self))
+					foreach (AssemblyName r in asm.GetReferencedAssemblies())
+						try { Assembly.Load(r); } catch (IOException) { }
 		}
 
 		static void RunInitializeMethods(RuntimeInitializeLoadType when)

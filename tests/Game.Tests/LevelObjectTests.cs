@@ -13,8 +13,6 @@ public class LevelObjectTests : IDisposable
     static void Boot()
     {
         Engine.Reset();
-        // The scene names the game's types: their assembly must be loaded first.
-        Assert.NotNull(typeof(Rotation).Assembly);
         Engine.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "ObjectsRes");
         Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
         Engine.Boot("Objects", () => { });
