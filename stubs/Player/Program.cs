@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 public static class Program
 {
@@ -70,6 +72,33 @@ public class ConsolePlayer
             case "find":
                 Find(arg);
                 break;
+            case "screen":
+                foreach (var root in Engine.AllLiveObjects.Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
+                    ShowScreen(root.transform, 0);
+                break;
+            case "click":
+                var button = One<Button>(arg);
+                if (button == null) break;
+                if (!button.IsActive() || !button.IsInteractable()) { Error(arg + " can't be clicked"); break; }
+                button.Press();
+                break;
+            case "toggle":
+                if (words.Length != 3 || (words[2] != "on" && words[2] != "off")) { Error("toggle takes NAME on|off"); break; }
+                var toggle = One<Toggle>(words[1]);
+                if (toggle == null) break;
+                if (!toggle.IsActive() || !toggle.IsInteractable()) { Error(words[1] + " can't be clicked"); break; }
+                toggle.isOn = words[2] == "on";
+                break;
+            case "choose":
+                int index;
+                if (words.Length != 3 || !int.TryParse(words[2], out index)) { Error("choose takes NAME N"); break; }
+                Choose(words[1], index);
+                break;
+            case "key":
+                KeyCode key;
+                if (arg == null || !Enum.TryParse(arg, true, out key) || !Enum.IsDefined(typeof(KeyCode), key)) { Error("no key " + arg); break; }
+                InputDevice.PressKeyOneFrame(key);
+                break;
             default:
                 Error("unknown command: " + words[0]);
                 break;
@@ -83,6 +112,72 @@ public class ConsolePlayer
         if (found.Count == 0) { Error("no object named " + name); return; }
         foreach (var g in found)
             output.WriteLine(PathOf(g.transform) + (g.activeInHierarchy ? " (active)" : " (inactive)"));
+    }
+
+    // Prints the object when it shows UI, then its active children one level deeper.
+    void ShowScreen(Transform t, int depth)
+    {
+        string line = Describe(t.gameObject);
+        if (line != null)
+            output.WriteLine(new string(' ', 2 * depth) + line);
+        foreach (Transform child in t)
+            if (child.gameObject.activeSelf) ShowScreen(child, depth + 1);
+    }
+
+    static string Describe(GameObject g)
+    {
+        string kind = null, label = null;
+        Selectable selectable = null;
+        Text text = g.GetComponent<Text>();
+        var dropdown = g.GetComponent<Dropdown>();
+        var toggle = g.GetComponent<Toggle>();
+        var button = g.GetComponent<Button>();
+        var scroller = g.GetComponent<UIVerticalScroller>();
+        var snap = g.GetComponent<HorizontalScrollSnap>();
+        if (button != null) { kind = "Button"; selectable = button; text = g.GetComponentInChildren<Text>(); }
+        else if (toggle != null) { kind = "Toggle " + (toggle.isOn ? "on" : "off"); selectable = toggle; text = g.GetComponentInChildren<Text>(); }
+        else if (dropdown != null) { kind = "Dropdown " + dropdown.value; selectable = dropdown; text = dropdown.captionText; }
+        else if (scroller != null) kind = "Scroller " + scroller.GetResultsIndex();
+        else if (snap != null) kind = "ScrollSnap page " + snap.CurrentPage;
+        else if (text != null) kind = "Text";
+        else if (g.GetComponent<Image>() != null) kind = "Image";
+        if (kind == null) return null;
+        if (text != null && text.text.Length > 0) label = " \"" + text.text.Replace("\n", "\\n") + "\"";
+        string off = selectable != null && (!selectable.IsActive() || !selectable.IsInteractable()) ? " (off)" : "";
+        return g.name + " [" + kind + "]" + label + off;
+    }
+
+    // The one active object named NAME (or whose path ends with it) that has a T; an error when none or several.
+    T One<T>(string name) where T : Component
+    {
+        var found = Engine.AllLiveObjects.Where(g => g.activeInHierarchy && Matches(g, name))
+            .Select(g => g.GetComponent<T>()).Where(c => c != null).ToList();
+        if (found.Count == 1) return found[0];
+        if (found.Count == 0) Error("no active " + typeof(T).Name + " named " + name);
+        else Error("several " + typeof(T).Name + "s named " + name + ": " + string.Join(", ", found.Select(c => PathOf(c.transform))));
+        return null;
+    }
+
+    // A Dropdown's value, a UIVerticalScroller's index or a HorizontalScrollSnap's page.
+    void Choose(string name, int index)
+    {
+        var found = Engine.AllLiveObjects.Where(g => g.activeInHierarchy && Matches(g, name)
+            && (g.GetComponent<Dropdown>() != null || g.GetComponent<UIVerticalScroller>() != null || g.GetComponent<HorizontalScrollSnap>() != null)).ToList();
+        if (found.Count != 1)
+        {
+            Error(found.Count == 0 ? "no active Dropdown or scroller named " + name : "several objects named " + name + ": " + string.Join(", ", found.Select(g => PathOf(g.transform))));
+            return;
+        }
+        var dropdown = found[0].GetComponent<Dropdown>();
+        if (dropdown != null)
+        {
+            if (!dropdown.IsActive() || !dropdown.IsInteractable()) { Error(name + " can't be clicked"); return; }
+            dropdown.Choose(index);
+        }
+        else if (found[0].GetComponent<UIVerticalScroller>() != null)
+            found[0].GetComponent<UIVerticalScroller>().SnapToElement(index);
+        else
+            found[0].GetComponent<HorizontalScrollSnap>().GoToScreen(index);
     }
 
     protected static bool Matches(GameObject g, string name)
