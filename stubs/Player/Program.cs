@@ -74,7 +74,7 @@ public class ConsolePlayer
                 break;
             case "screen":
                 foreach (var root in Engine.AllLiveObjects.Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
-                    ShowScreen(root.transform, 0);
+                    ShowScreen(root.transform);
                 break;
             case "click":
                 var button = One<Button>(arg);
@@ -114,17 +114,27 @@ public class ConsolePlayer
             output.WriteLine(PathOf(g.transform) + (g.activeInHierarchy ? " (active)" : " (inactive)"));
     }
 
-    // Prints the object when it shows UI, then its active children one level deeper.
-    void ShowScreen(Transform t, int depth)
+    // Prints each active object that shows UI, indented by its depth below the shallowest one shown;
+    // a button's or toggle's label is shown on its line, not as a Text line of its own.
+    void ShowScreen(Transform root)
     {
-        string line = Describe(t.gameObject);
-        if (line != null)
-            output.WriteLine(new string(' ', 2 * depth) + line);
-        foreach (Transform child in t)
-            if (child.gameObject.activeSelf) ShowScreen(child, depth + 1);
+        var shown = new List<(int depth, string line)>();
+        var labels = new HashSet<Text>();
+        Collect(root, 0, shown, labels);
+        int top = shown.Count > 0 ? shown.Min(s => s.depth) : 0;
+        foreach (var (depth, line) in shown)
+            output.WriteLine(new string(' ', 2 * (depth - top)) + line);
     }
 
-    static string Describe(GameObject g)
+    static void Collect(Transform t, int depth, List<(int, string)> shown, HashSet<Text> labels)
+    {
+        string line = Describe(t.gameObject, labels);
+        if (line != null) shown.Add((depth, line));
+        foreach (Transform child in t)
+            if (child.gameObject.activeSelf) Collect(child, depth + 1, shown, labels);
+    }
+
+    static string Describe(GameObject g, HashSet<Text> labels)
     {
         string kind = null, label = null;
         Selectable selectable = null;
@@ -139,9 +149,10 @@ public class ConsolePlayer
         else if (dropdown != null) { kind = "Dropdown " + dropdown.value; selectable = dropdown; text = dropdown.captionText; }
         else if (scroller != null) kind = "Scroller " + scroller.GetResultsIndex();
         else if (snap != null) kind = "ScrollSnap page " + snap.CurrentPage;
-        else if (text != null) kind = "Text";
+        else if (text != null) { if (labels.Contains(text)) return null; kind = "Text"; }
         else if (g.GetComponent<Image>() != null) kind = "Image";
         if (kind == null) return null;
+        if (text != null && selectable != null) labels.Add(text);
         if (text != null && text.text.Length > 0) label = " \"" + text.text.Replace("\n", "\\n") + "\"";
         string off = selectable != null && (!selectable.IsActive() || !selectable.IsInteractable()) ? " (off)" : "";
         return g.name + " [" + kind + "]" + label + off;
