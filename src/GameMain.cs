@@ -18,6 +18,12 @@ public class GameMain : MonoBehaviour
 	public const string PL_PREFIX = "PL_";
 	/// <summary>How far outside the camera area a position may go before it has left the world.</summary>
 	public const float BOARD_MARGIN = 10;
+	/// <summary>
+	/// The standing objects, created from their prefabs at the start and kept across scene loads.
+	/// AudioManager comes before UIMain: the loading menu plays its sound when the canvas creates it.
+	/// </summary>
+	public static string[] PF_STANDING = { "AudioManager", "LevelManager", "InputMain", "UnityToJavaClass", "IAPStore", "EventSystem", "UIMain", "MonitorAndroidEsc" };
+	public const string PF_BUY_MASK = "UI_BuyMask";
 
 	/// <summary>
 	/// Actions registered at load time; they run after each scene load, once the level's placement
@@ -49,6 +55,16 @@ public class GameMain : MonoBehaviour
 
 		GameResInfo.Init();
 		UserData.Init();
+
+		foreach (string pf in PF_STANDING)
+		{
+			GameObject go = Instantiate(Resources.Load<GameObject>(pf));
+			go.name = pf;
+			DontDestroyOnLoad(go);
+		}
+		// Nothing else starts the buy mask or the FPS display that the loading menu writes to.
+		Instantiate(Resources.Load<UIBuyMask>(PF_BUY_MASK), transform).StartMask();
+		UIMain.instance.ShowFPS(false);
 
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		InitScene();
