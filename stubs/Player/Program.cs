@@ -153,6 +153,7 @@ public class ConsolePlayer
         string kind = null, label = null;
         Selectable selectable = null;
         Text text = g.GetComponent<Text>();
+        if (text != null && !text.enabled) text = null;
         var dropdown = g.GetComponent<Dropdown>();
         var toggle = g.GetComponent<Toggle>();
         var button = g.GetComponent<Button>();
