@@ -121,6 +121,7 @@ public class MenuTests
 			var input = new GameObject("Input").AddComponent<InputManager>();
 			var mobile = new InputConfiguration { name = "Mobile" };
 			mobile.axes.Add(new AxisConfiguration { name = "Horizontal", type = InputType.AnalogAxis });
+			mobile.axes.Add(new AxisConfiguration { name = "Vertical", type = InputType.AnalogAxis });
 			input.inputConfigurations.Add(mobile);
 			InputManager.SetInputConfiguration("Mobile", PlayerID.One);
 			var stick = new GameObject("VirtualJoystick");

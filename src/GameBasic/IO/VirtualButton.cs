@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using TeamUtility.IO;
 
 namespace GameBasic.IO
 {
@@ -24,8 +25,8 @@ namespace GameBasic.IO
 		{
 			if (string.IsNullOrEmpty (buttonName))
 				return;
-			InputDevice.SetButton (buttonName, true);
-			InputDevice.SetButton (buttonName, false);
+			InputManager.SetRemoteButtonValue (buttonName, true);
+			InputManager.SetRemoteButtonValue (buttonName, false);
 		}
 	}
 }

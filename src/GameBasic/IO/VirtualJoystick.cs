@@ -1,4 +1,5 @@
 using UnityEngine;
+using TeamUtility.IO;
 
 namespace GameBasic.IO
 {
@@ -34,8 +35,8 @@ namespace GameBasic.IO
 			Vector2 offset = (pointer - origin) * (1f / radius);
 			if (offset.magnitude > 1)
 				offset = offset.normalized;
-			InputDevice.SetAxis (horizontalAxis, offset.x);
-			InputDevice.SetAxis (verticalAxis, offset.y);
+			InputManager.SetRemoteAxisValue (horizontalAxis, offset.x);
+			InputManager.SetRemoteAxisValue (verticalAxis, offset.y);
 		}
 
 		void OnDisable()
@@ -47,8 +48,8 @@ namespace GameBasic.IO
 		void Release()
 		{
 			dragging = false;
-			InputDevice.SetAxis (horizontalAxis, 0);
-			InputDevice.SetAxis (verticalAxis, 0);
+			InputManager.SetRemoteAxisValue (horizontalAxis, 0);
+			InputManager.SetRemoteAxisValue (verticalAxis, 0);
 		}
 
 		// The screen-space canvas puts the stick's position in screen pixels.

@@ -1,6 +1,7 @@
 // Stands in for the TeamUtility.IO input manager (InputManager, InputConfiguration, AxisConfiguration,
 // InputType, PlayerID): named input configurations whose buttons and axes read the engine's input
-// device (UnityEngine.Input), one current configuration per player.
+// device (UnityEngine.Input) and the values that on-screen controls set by code (SetRemoteButtonValue,
+// SetRemoteAxisValue), one current configuration per player.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,9 +15,9 @@ namespace TeamUtility.IO
 
     public enum InputType
     {
-        /// <summary>Reads the device button of the axis's name.</summary>
+        /// <summary>Reads the device button of the axis's name, or the remote button value.</summary>
         Button,
-        /// <summary>Reads the device axis of the axis's name.</summary>
+        /// <summary>Reads the device axis of the axis's name plus the remote axis value.</summary>
         AnalogAxis,
     }
 
@@ -26,15 +27,48 @@ namespace TeamUtility.IO
         public string name;
         public InputType type;
 
-        public bool GetButton() { return type == InputType.Button && Input.GetButton(name); }
-        public bool GetButtonDown() { return type == InputType.Button && Input.GetButtonDown(name); }
-        public bool GetButtonUp() { return type == InputType.Button && Input.GetButtonUp(name); }
+        // The remote button: a change set by code shows from the next frame on, so a press and a
+        // release set together hold the button for one frame.
+        [NonSerialized] bool remoteHeld, remoteDown, remoteUp, remoteReleaseNext;
+        [NonSerialized] int remoteFrame = -1;
+        [NonSerialized] List<bool> remotePending = new List<bool>();
+        [NonSerialized] float remoteAxis;
+
+        public void SetRemoteButtonValue(bool down) { SyncRemote(); remotePending.Add(down); }
+        public void SetRemoteAxisValue(float value) { remoteAxis = value; }
+
+        void SyncRemote()
+        {
+            if (remoteFrame == Time.frameCount) return;
+            remoteFrame = Time.frameCount;
+            remoteDown = remoteUp = false;
+            if (remoteReleaseNext) { remoteReleaseNext = false; ApplyRemote(false); }
+            foreach (bool down in remotePending)
+            {
+                if (!down && remoteDown) remoteReleaseNext = true;
+                else ApplyRemote(down);
+            }
+            remotePending.Clear();
+        }
+
+        void ApplyRemote(bool down)
+        {
+            if (down && !remoteHeld) remoteDown = true;
+            if (!down && remoteHeld) remoteUp = true;
+            remoteHeld = down;
+        }
+
+        bool Remote(ref bool state) { SyncRemote(); return state; }
+
+        public bool GetButton() { return type == InputType.Button && (Input.GetButton(name) || Remote(ref remoteHeld)); }
+        public bool GetButtonDown() { return type == InputType.Button && (Input.GetButtonDown(name) || Remote(ref remoteDown)); }
+        public bool GetButtonUp() { return type == InputType.Button && (Input.GetButtonUp(name) || Remote(ref remoteUp)); }
 
         /// <summary>A button gives 1 while held, else 0.</summary>
         public float GetAxis()
         {
-            if (type == InputType.Button) return Input.GetButton(name) ? 1 : 0;
-            return Input.GetAxis(name);
+            if (type == InputType.Button) return GetButton() ? 1 : 0;
+            return Mathf.Clamp(Input.GetAxis(name) + remoteAxis, -1, 1);
         }
     }
 
@@ -117,5 +151,10 @@ namespace TeamUtility.IO
         public static bool GetButtonDown(string name, PlayerID playerID = PlayerID.One) { return Axis(name, playerID).GetButtonDown(); }
         public static bool GetButtonUp(string name, PlayerID playerID = PlayerID.One) { return Axis(name, playerID).GetButtonUp(); }
         public static float GetAxis(string name, PlayerID playerID = PlayerID.One) { return Axis(name, playerID).GetAxis(); }
+
+        /// <summary>On-screen controls: presses or releases the named button of the player's configuration.</summary>
+        public static void SetRemoteButtonValue(string name, bool down, PlayerID playerID = PlayerID.One) { Axis(name, playerID).SetRemoteButtonValue(down); }
+        /// <summary>On-screen controls: sets the named axis of the player's configuration.</summary>
+        public static void SetRemoteAxisValue(string name, float value, PlayerID playerID = PlayerID.One) { Axis(name, playerID).SetRemoteAxisValue(value); }
     }
 }
