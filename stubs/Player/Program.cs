@@ -70,11 +70,34 @@ public class ConsolePlayer
             case "find":
                 Find(arg);
                 break;
+            case "press":
+            case "release":
+                Button(words, words[0] == "press");
+                break;
+            case "axis":
+                Axis(words);
+                break;
             default:
                 Error("unknown command: " + words[0]);
                 break;
         }
         return !Engine.QuitRequested;
+    }
+
+    // The input manager's buttons (Jump, Grab, Skill_0 ...): held from the next frame until released.
+    void Button(string[] words, bool down)
+    {
+        if (words.Length != 2) { Error(words[0] + " takes a button name"); return; }
+        InputDevice.SetButton(words[1], down);
+    }
+
+    // An axis (Horizontal, Vertical) holds its value until set again.
+    void Axis(string[] words)
+    {
+        float value = 0;
+        if (words.Length != 3 || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+        { Error("axis takes a name and a value"); return; }
+        InputDevice.SetAxis(words[1], value);
     }
 
     void Find(string name)
