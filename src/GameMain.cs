@@ -52,6 +52,8 @@ public class GameMain : MonoBehaviour
 	{
 		instance = this;
 		DontDestroyOnLoad(gameObject);
+		// InputMain picks the Mobile input configuration on a phone.
+		platform = Application.isMobilePlatform ? PlatformType.MOBILE : PlatformType.PC;
 
 		GameResInfo.Init();
 		UserData.Init();

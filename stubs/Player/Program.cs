@@ -18,6 +18,7 @@ public static class Program
             if (args[i] == "--scenes") Engine.ScenesFolder = Path.GetFullPath(args[++i]);
             else if (args[i] == "--data") Engine.DataFolder = Path.GetFullPath(args[++i]);
         }
+        Application.isMobilePlatform = args.Contains("--mobile");
         var player = new ConsolePlayer(Console.Out);
         player.Start();
         string line;

@@ -19,6 +19,8 @@ namespace UnityEngine
 		}
 		// These machines have no internet; a test may set it.
 		public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.NotReachable;
+		// Whether the game runs on a phone; the player's --mobile sets it.
+		public static bool isMobilePlatform { get; internal set; }
 		public static void Quit() => Engine.QuitRequested = true;
 	}
 }

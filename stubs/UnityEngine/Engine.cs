@@ -74,6 +74,7 @@ namespace UnityEngine
 			Resources.ClearCache();
 			LayerMask.ClearSettings();
 			Application.internetReachability = NetworkReachability.NotReachable;
+			Application.isMobilePlatform = false;
 			QuitRequested = false;
 			InputDevice.Reset();
 			AudioListener.volume = 1f;

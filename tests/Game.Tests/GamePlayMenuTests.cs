@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using Jalderio;
+using Jalderio.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The in-level menus and skills on level A1-1 (tests/Game.Tests/Data/Scenes), entered from the world map.</summary>
+public class GamePlayMenuTests
+{
+    readonly StringWriter output = new StringWriter();
+    readonly ConsolePlayer player;
+
+    public GamePlayMenuTests()
+    {
+        player = GameStart.Boot(output);
+        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
+        Run("step 3");
+        UserData.instance.GetLevelData("A0-1").complete = 1;
+        UserData.instance.GetLevelData("A0-2").complete = 1;
+        UserData.instance.GetLevelData("A1-1").unlock = true;
+    }
+
+    Player Hero { get { return GameMain.instance.player; } }
+    UIGamePlayMenu Menu { get { return UIGamePlayMenu.instance; } }
+
+    void Run(string commands)
+    {
+        foreach (string line in commands.Split(';'))
+            Assert.True(player.Run(line));
+        Assert.DoesNotContain("error:", output.ToString());
+    }
+
+    // The welcome menu, world 1's page and map, A1-1 in its normal mode, as the player clicks them.
+    void Enter()
+    {
+        Run("click Btn_Enter;step 60;choose Scroll 1;step 30;click WorldItem_1;step 30;click Btn_A1-1;step 30;click Btn_Normal");
+        for (int i = 0; i < 300 && (Hero == null || LevelCtrl.instance == null || Menu == null); i++)
+            Run("step 1");
+        Run("step 5");
+    }
+
+    [Fact]
+    public void EnteringShowsGemsReviveChancesAndKeyIconsForOneEnergy()
+    {
+        int energy = UserData.instance.energy;
+        Enter();
+        Run("step 30;screen");
+        Assert.Equal(energy - 1, UserData.instance.energy);
+        string shown = output.ToString();
+        Assert.Contains("Txt_Gem [Text] \"0/2\"", shown);
+        Assert.Contains("Txt_ReviveChance [Text] \"× 1\"", shown);
+        Assert.Contains("Img_BossKey_0 [Image]", shown);
+        Assert.Equal(Menu.unpickedBosskeyColor, GameObject.Find("Img_BossKey_0").GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void PauseMenuResumesReplaysForOneEnergyAndGoesToTheMainMenu()
+    {
+        Enter();
+        Run("click Btn_Option;step 2");
+        Assert.True(GameMain.instance.Paused && Menu.opPanel.activeInHierarchy);
+        Run("click Btn_Resume;step 2");
+        Assert.False(GameMain.instance.Paused || Menu.opPanel.activeInHierarchy);
+        int energy = UserData.instance.energy;
+        LevelCtrl first = LevelCtrl.instance;
+        Run("click Btn_Option;click OptionPanel/Btn_Replay;step 60");
+        Assert.Equal(energy - 1, UserData.instance.energy);
+        Assert.True(first == null && LevelCtrl.instance != null && !GameMain.instance.Paused);
+        Run("click Btn_Option;click OptionPanel/Btn_MainMenu;step 60;scene;screen");
+        Assert.Contains("BackGround", output.ToString());
+        Assert.Contains("WorldItem_1 [Button]", output.ToString());
+        Assert.Null(Menu);
+    }
+
+    [Fact]
+    public void TipsAreFreeOnA11AndShowTheTipsBooks()
+    {
+        Enter();
+        Assert.False(TextContentManager.Tipsinstance.gameObject.activeSelf);
+        Run("click Btn_Tips;step 2");
+        Assert.True(GameMain.instance.Paused);
+        Run("click Btn_Continue;step 2");
+        Assert.True(TextContentManager.Tipsinstance.gameObject.activeSelf);
+        Assert.True(GameObject.Find("PL_GameTipsManager/Book_0/TextItem_0").activeInHierarchy);
+        Assert.Equal(200, UserData.instance.gold);
+        Assert.False(Menu.dtBtn.gameObject.activeSelf || GameMain.instance.Paused);
+    }
+
+    [Fact]
+    public void StoryBookOpensWhenThePlayerWalksUp()
+    {
+        Enter();
+        SpriteRenderer book = TextContentManager.storyInstance.GetComponentInChildren<TextContent>().book;
+        Assert.Equal("UI_Story_Close", book.sprite.name);
+        Run("axis Horizontal -1;step 12;axis Horizontal 0;step 5");
+        Assert.True(Hero.IsAlive());
+        Assert.Equal("UI_Story_Open", book.sprite.name);
+    }
+
+    [Fact]
+    public void JumpTutorialPausesOnceForTwoSecondsAndNeverAgain()
+    {
+        Enter();
+        Run("axis Horizontal 1");
+        for (int i = 0; i < 200 && !GameMain.instance.Paused; i++)
+            Run("step 1");
+        Assert.True(GameMain.instance.Paused && Hero.transform.position.x > 9);
+        Run("axis Horizontal 0;step 115");
+        Assert.True(GameMain.instance.Paused);
+        Run("step 10");
+        Assert.False(GameMain.instance.Paused || UserData.instance.guideOnly);
+        Run("axis Horizontal -1;step 30;axis Horizontal 1;step 40");
+        Assert.False(GameMain.instance.Paused);
+        player.Stop();
+        Assert.Contains("\"guideOnly\": false", File.ReadAllText(Path.Combine(Engine.DataFolder, "DefaultUser.json")));
+    }
+
+    [Fact]
+    public void SkillWheelOnMobileSelectsAndSavesTheViewSkillWhichScrollsTheCamera()
+    {
+        InputMain.instance.SetInputType(InputMain.Type.Mobile);
+        Enter();
+        Run("toggle Toggle_Skill on;step 1;click SkillBtn 1;step 1");
+        Assert.Equal(1, Hero.currentSkill);
+        Assert.Equal(1, UserData.instance.playerCurrentSkill);
+        Assert.False(Menu.uiSelector.toggleBtn.isOn);
+        Run("click SkillButton;step 70");
+        Assert.Equal(11f, GameMain.instance.camCtrl.mainCamera.orthographicSize);
+        player.Stop();
+        Assert.Contains("\"playerCurrentSkill\": 1", File.ReadAllText(Path.Combine(Engine.DataFolder, "DefaultUser.json")));
+    }
+
+    [Fact]
+    public void MagicBubbleSkillPutsABubbleRoundThePlayer()
+    {
+        InputMain.instance.SetInputType(InputMain.Type.Mobile);
+        UserData.instance.unlockedSkill.Add(Player.SKILL_MagicBubble);
+        Enter();
+        Run("toggle Toggle_Skill on;step 1;click SkillBtn 2;click SkillButton;step 2");
+        MagicBubble bubble = Hero.passenger.GetBubble();
+        Assert.NotNull(bubble);
+        Assert.Same(Hero.passenger.transform, bubble.transform.parent);
+        Assert.Equal(Hero.passenger.transform.position, bubble.transform.position);
+    }
+
+    [Fact]
+    public void CompletePanelCountsUpTimeAndGoldPaidByTheMainMenuButton()
+    {
+        Enter();
+        foreach (string gem in new[] { "Gem_0", "Gem_1" })
+        {
+            Hero.transform.position = GameObject.Find(gem).transform.position;
+            Run("step 2");
+        }
+        Run("step 150");
+        Hero.transform.position = LevelCtrl.instance.gate.transform.position;
+        Run("step 70");
+        Level level = LevelManager.instance.levels["A1-1"];
+        int reward = level.reward.gold;
+        Assert.True(Menu.lcPanel.activeInHierarchy && reward > 0);
+        Run("step 30");
+        string half = Menu.lcLevelRewardTxt.text;
+        Run("step 90");
+        Assert.NotEqual(" × " + reward, half);
+        Assert.Equal(" × " + reward, Menu.lcLevelRewardTxt.text);
+        Assert.Equal(Menu.UpdateConversionTime(level.data.completeTime), Menu.lcCompleteTxt.text);
+        int gold = UserData.instance.gold;
+        Run("click CompletePanel/Btn_MainMenu;step 30");
+        Assert.Equal(gold + reward, UserData.instance.gold);
+    }
+}
