@@ -70,8 +70,8 @@ public class GamePlayMenuTests
         Assert.True(first == null && LevelCtrl.instance != null && !GameMain.instance.Paused);
         Run("click Btn_Option;click OptionPanel/Btn_MainMenu;step 60;scene;screen");
         Assert.Contains("BackGround", output.ToString());
-        Assert.Contains("WorldItem_1 [Button]", output.ToString());
-        Assert.Null(Menu);
+        Assert.Contains("Btn_A1-1 [Button]", output.ToString());
+        Assert.True(Menu == null);
     }
 
     [Fact]
@@ -158,15 +158,16 @@ public class GamePlayMenuTests
         Hero.transform.position = LevelCtrl.instance.gate.transform.position;
         Run("step 70");
         Level level = LevelManager.instance.levels["A1-1"];
-        int reward = level.reward.gold;
+        float reward = level.reward.gold;
         Assert.True(Menu.lcPanel.activeInHierarchy && reward > 0);
         Run("step 30");
-        string half = Menu.lcLevelRewardTxt.text;
+        Assert.InRange(float.Parse(Menu.lcLevelRewardTxt.text.Substring(3)), 1, reward - 1);
         Run("step 90");
-        Assert.NotEqual(" × " + reward, half);
-        Assert.Equal(" × " + reward, Menu.lcLevelRewardTxt.text);
-        Assert.Equal(Menu.UpdateConversionTime(level.data.completeTime), Menu.lcCompleteTxt.text);
-        int gold = UserData.instance.gold;
+        Assert.Equal(" × " + reward.ToString("####"), Menu.lcLevelRewardTxt.text);
+        // The time counts up to the time since the level loaded, shown when the count ended.
+        float now = Time.timeSinceLevelLoad;
+        Assert.Contains(Menu.lcCompleteTxt.text, new[] { Menu.UpdateConversionTime(now), Menu.UpdateConversionTime(now - 0.5f) });
+        float gold = UserData.instance.gold;
         Run("click CompletePanel/Btn_MainMenu;step 30");
         Assert.Equal(gold + reward, UserData.instance.gold);
     }
