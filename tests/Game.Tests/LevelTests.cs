@@ -17,6 +17,7 @@ public class LevelTests
         player = GameStart.Boot(output);
         Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
         player.Run("step 3");
+        UserData.instance.guideOnly = false;             // the jump tutorial (TipsGuide_Jump) already seen
         LevelManager.instance.LoadLevel("A1-1");
         for (int i = 0; i < 300 && (GameMain.instance.player == null || LevelCtrl.instance == null); i++)
             player.Run("step 1");
