@@ -18,6 +18,7 @@ public static class Program
             if (args[i] == "--scenes") Engine.ScenesFolder = Path.GetFullPath(args[++i]);
             else if (args[i] == "--data") Engine.DataFolder = Path.GetFullPath(args[++i]);
         }
+        Application.isMobilePlatform = args.Contains("--mobile");
         var player = new ConsolePlayer(Console.Out);
         player.Start();
         string line;
@@ -75,6 +76,13 @@ public class ConsolePlayer
             case "drag":
                 Drag(words);
                 break;
+            case "press":
+            case "release":
+                Button(words, words[0] == "press");
+                break;
+            case "axis":
+                Axis(words);
+                break;
             case "screen":
                 foreach (var root in Engine.AllLiveObjects.Where(g => g.transform.parent == null && g.activeInHierarchy).ToList())
                     ShowScreen(root.transform);
@@ -118,6 +126,22 @@ public class ConsolePlayer
             ok = float.TryParse(words[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out n[i - 1]);
         if (!ok) { Error("drag takes X1 Y1 X2 Y2 [FRAMES]"); return; }
         InputDevice.Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), (int)n[4]);
+    }
+
+    // The input manager's buttons (Jump, Grab, Skill_0 ...): held from the next frame until released.
+    void Button(string[] words, bool down)
+    {
+        if (words.Length != 2) { Error(words[0] + " takes a button name"); return; }
+        InputDevice.SetButton(words[1], down);
+    }
+
+    // An axis (Horizontal, Vertical) holds its value until set again.
+    void Axis(string[] words)
+    {
+        float value = 0;
+        if (words.Length != 3 || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+        { Error("axis takes a name and a value"); return; }
+        InputDevice.SetAxis(words[1], value);
     }
 
     void Find(string name)
