@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Linq;
+using Jalderio;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The fire lord's level A2-Boss and the A2 level objects (Data/Scenes), entered through LevelManager and played by the player's commands.</summary>
+public class FirelordTests
+{
+    readonly StringWriter output = new StringWriter();
+    ConsolePlayer player;
+
+    void Enter(string level)
+    {
+        player = GameStart.Boot(output);
+        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
+        player.Run("step 3");
+        LevelManager.instance.LoadLevel(level);
+        for (int i = 0; i < 300 && (GameMain.instance.player == null || LevelCtrl.instance == null); i++)
+            player.Run("step 1");
+        Run("step 5");
+    }
+
+    Player Hero { get { return GameMain.instance.player; } }
+
+    void Run(string commands)
+    {
+        foreach (string line in commands.Split(';'))
+            Assert.True(player.Run(line));
+    }
+
+    MobFirelord Boss { get { return GameObject.Find("Firelord").GetComponent<MobFirelord>(); } }
+    MobFirelordFist Fist(string name) { return GameObject.Find(name).GetComponent<MobFirelordFist>(); }
+    string BodyAnim { get { return Boss.body.armature.animation.lastAnimationName; } }
+
+    // Past x 6 the fight starts; its first phase's intro takes 2 s.
+    void StartFight()
+    {
+        Enter("A2-Boss");
+        Run("axis Horizontal 1;step 70;axis Horizontal 0;step 10");
+        Assert.Equal("begin", BodyAnim);
+        Run("step 130");
+        Assert.Equal("status1AttackBody", BodyAnim);
+    }
+
+    [Fact]
+    public void FistTracesThePlayerSlamsTheMagmaGroundAndDiesWhenStompedOn()
+    {
+        StartFight();
+        Run("step 50");
+        var fist = Fist("RightFist");
+        Assert.Equal(Hero.transform.position.x, fist.transform.position.x, 0);  // traced from x 16
+        Run("axis Horizontal -1;step 20;axis Horizontal 0;step 50");
+        Assert.Equal(0.83f, fist.transform.position.y, 1);                      // down on the ground
+        Assert.True(GameMain.instance.camCtrl.shake.IsRunning());
+        Run("step 10");
+        Run("press Jump;step 10;axis Horizontal 1;step 10;axis Horizontal 0;step 10;release Jump;step 100");
+        Assert.True(fist.IsDead());
+        Assert.False(Hero.IsDead());
+        Assert.True(fist.transform.position.y < 0);                             // sinking
+        Assert.True(Hero.transform.position.y > 5);                             // bounced off it
+    }
+
+    [Fact]
+    public void PlayerKilledByTheFistPutsTheBossBackToWaiting()
+    {
+        StartFight();
+        Run("step 120");
+        Assert.True(Hero.IsDead());
+        Assert.Equal("prepare1Attackloop", BodyAnim);
+        Run("step 80");
+        Assert.False(Hero.IsDead());
+        Assert.Equal("begin", BodyAnim);
+        Assert.Equal(new Vector3(16, 3, 0), Fist("RightFist").transform.position);
+    }
+
+    [Fact]
+    public void WithBothFistsDeadTheFlygunsHintAndShootTheirLasers()
+    {
+        StartFight();
+        Fist("LeftFist").Kill();
+        Fist("RightFist").Kill();
+        Run("step 100");
+        var gun = GameObject.Find("Flyguns").transform.GetChild(0).GetComponent<MobFirelordFlygun>();
+        Assert.InRange(gun.transform.position.x, -10.1f, -6.9f);                     // moved to an attack group
+        Assert.True(gun.attackHint.gameObject.activeSelf);
+        Assert.False(Hero.IsDead());
+        Run("step 130");
+        Assert.True(gun.laserBean.gameObject.activeSelf);
+        Assert.True(Hero.IsDead());
+    }
+
+    [Fact]
+    public void LifeSetsThePhaseAndDeathSinksTheBossAndOpensTheGate()
+    {
+        StartFight();
+        Boss.Life = 2;
+        Run("step 2");
+        Assert.Equal("transition1", BodyAnim);
+        Run("step 120");
+        Assert.Equal("status2AttackBody", BodyAnim);
+        Boss.Kill();
+        Run("step 2");
+        Assert.Null(GameObject.Find("Flyguns"));
+        Assert.True(TextContentManager.storyInstance.gameObject.activeSelf);
+        Assert.False(LevelCtrl.instance.gate.IsOpened());
+        Run("step 180");
+        Assert.InRange(Boss.transform.position.y, 1.6f, 1.8f);          // half way down 6.5
+        Run("step 185");
+        Assert.Null(GameObject.Find("Firelord"));
+        Assert.True(LevelCtrl.instance.gate.IsOpened());
+    }
+
+    [Fact]
+    public void Scratch()
+    {
+        Enter("A2-Boss");
+        var boss = GameObject.Find("Firelord").GetComponent<MobFirelord>();
+        var fist = GameObject.Find("RightFist").transform; var flyguns = GameObject.Find("Flyguns").transform;
+        string[] script = (Environment.GetEnvironmentVariable("SCRATCH") ?? "step 30").Split(';');
+        foreach (var line in script)
+        {
+            Run(line);
+            File.AppendAllText("/tmp/fl.log", "\n" + $"{line}: hero=({Hero.transform.position.x:F2},{Hero.transform.position.y:F2}) dead={Hero.IsDead()} boss={boss.Life} anim={boss.body.armature.animation.lastAnimationName} fist=({fist.position.x:F2},{fist.position.y:F2}) gun0=({flyguns.GetChild(0).position.x:F2},{flyguns.GetChild(0).position.y:F2}) shake={GameMain.instance.camCtrl.shake.IsRunning()}");
+        }
+        File.AppendAllText("/tmp/fl.log", "\n" + output.ToString());
+    }
+}
