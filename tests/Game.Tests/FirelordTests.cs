@@ -113,17 +113,55 @@ public class FirelordTests
     }
 
     [Fact]
-    public void Scratch()
+    public void KindlingOnThePillarShakesAndRunsTheLiftWhichResetsWhenThePlayerDies()
     {
-        Enter("A2-Boss");
-        var boss = GameObject.Find("Firelord").GetComponent<MobFirelord>();
-        var fist = GameObject.Find("RightFist").transform; var flyguns = GameObject.Find("Flyguns").transform;
-        string[] script = (Environment.GetEnvironmentVariable("SCRATCH") ?? "step 30").Split(';');
-        foreach (var line in script)
-        {
-            Run(line);
-            File.AppendAllText("/tmp/fl.log", "\n" + $"{line}: hero=({Hero.transform.position.x:F2},{Hero.transform.position.y:F2}) dead={Hero.IsDead()} boss={boss.Life} anim={boss.body.armature.animation.lastAnimationName} fist=({fist.position.x:F2},{fist.position.y:F2}) gun0=({flyguns.GetChild(0).position.x:F2},{flyguns.GetChild(0).position.y:F2}) shake={GameMain.instance.camCtrl.shake.IsRunning()}");
-        }
-        File.AppendAllText("/tmp/fl.log", "\n" + output.ToString());
+        Enter("A2-1");
+        var lift = GameObject.Find("Platform").transform;
+        var pillar = GameObject.Find("Pillar").GetComponent<FirePillarSwitch>();
+        Run("axis Horizontal 1;step 40;axis Horizontal 0;step 20");
+        Assert.Single(Hero.fireKindling);                                       // picked on the way
+        Run("axis Vertical 1;step 2;axis Vertical 0");
+        Assert.Empty(Hero.fireKindling);
+        Assert.NotNull(pillar.kindling);
+        Assert.Equal("onFire", pillar.GetComponent<GameObjectView>().armature.animation.lastAnimationName);
+        Assert.NotEqual(0f, lift.Find("View").localPosition.x);                 // shaking
+        Run("step 60");
+        Assert.Equal(1f, lift.position.y);                                      // shake, then 1 s delay
+        Run("step 100");
+        Assert.True(lift.position.y > 2.5f);
+        Run("axis Horizontal -1;step 60;axis Horizontal 0");                    // into the molten beam
+        Assert.True(Hero.IsDead());
+        Assert.Equal(1f, lift.position.y);
+    }
+
+    [Fact]
+    public void MoltenBeamLightsThePillarItReachesAndKillsThePlayer()
+    {
+        Enter("A2-1");
+        var low = GameObject.Find("LowPillar").GetComponent<FirePillarSwitch>();
+        Assert.True(low.onFire);
+        Assert.Null(low.kindling);
+        Assert.False(Hero.IsDead());
+        Run("axis Horizontal -1;step 40");
+        Assert.True(Hero.IsDead());
+    }
+
+    [Fact]
+    public void GroundTileSlidesBackToItsPlaceAfterItsDelay()
+    {
+        Enter("A2-1");
+        var tile = GameObject.Find("Tile_0").GetComponent<A2GroundMover>();
+        Assert.Same(GameObject.Find("Tiles").GetComponent<A2GroundMoverManager>(), tile.manager);
+        tile.transform.position = new Vector3(14, -3, 0);
+        tile.StartMoveBack();
+        Run("step 25");
+        Assert.Equal(-3f, tile.transform.position.y);
+        Run("step 95");
+        Assert.Equal(new Vector3(14, -0.5f, 0), tile.transform.position);
+        tile.transform.position = new Vector3(14, -3, 0);
+        tile.StartMoveBack();
+        tile.StopMoveBack();
+        Run("step 120");
+        Assert.Equal(-3f, tile.transform.position.y);
     }
 }
