@@ -39,21 +39,22 @@ public class LevelTests
     }
 
     [Fact]
-    public void PlayerRunsJumpsLandsAndClimbsTheLadder()
+    public void PlayerClimbsTheLadderRunsJumpsOverTheTrapAndStopsAtTheWall()
     {
-        Run("axis Horizontal -1;step 10");
-        Assert.True(Pos.x < -0.5f && Hero.platformer.IsOnGround());
-        Run("axis Horizontal 0;press Jump;step 30");
-        Assert.True(Pos.y > 4 && !Hero.platformer.IsOnGround());
-        Run("release Jump;step 90");
-        Assert.Equal(0.81f, Pos.y, 2);                   // back on Ground_0
-        Assert.True(Hero.platformer.IsOnGround());
         Run("axis Horizontal 1;step 43;axis Horizontal 0;step 40");
         Assert.True(Hero.platformer.IsGrabbing());       // held in the ladder for half a second
         Run("axis Vertical 1;step 40");
         Assert.True(Pos.y > 3.5f);                       // up through the one-way platform
-        Run("axis Vertical 0;step 10");
-        Assert.True(Hero.platformer.IsGrabbing());
+        Run("axis Vertical -1;step 80;axis Vertical 0");
+        Assert.Equal(0.81f, Pos.y, 2);                   // down through it again, on Ground_0
+        Run("axis Horizontal -1;step 20");
+        Assert.True(Pos.x < 3 && !Hero.platformer.IsGrabbing() && Hero.platformer.IsOnGround());
+        Run("press Jump;step 30");
+        Assert.True(Pos.y > 4);
+        Run("step 120");
+        Assert.Equal(-5.59f, Pos.x, 2);                  // stopped by the wall, the trap jumped over
+        Assert.Equal(0.81f, Pos.y, 2);
+        Assert.True(Hero.IsAlive() && Hero.platformer.IsOnGround());
     }
 
     [Fact]
