@@ -18,7 +18,11 @@ public class LevelTests
         Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
         player.Run("step 3");
         UserData.instance.guideOnly = false;             // the jump tutorial (TipsGuide_Jump) already seen
-        LevelManager.instance.LoadLevel("A1-1");
+    }
+
+    void Enter(string levelId)
+    {
+        LevelManager.instance.LoadLevel(levelId);
         for (int i = 0; i < 300 && (GameMain.instance.player == null || LevelCtrl.instance == null); i++)
             player.Run("step 1");
         Run("step 5");
@@ -33,15 +37,10 @@ public class LevelTests
             Assert.True(player.Run(line));
     }
 
-    // Up the ladder to the gem on the one-way platform, and down again.
-    void ClimbForUpperGem()
-    {
-        Run("axis Horizontal 1;step 38;axis Horizontal 0;step 40;axis Vertical 1;step 50;axis Vertical -1;step 80;axis Vertical 0");
-    }
-
     [Fact]
     public void PlayerClimbsTheLadderRunsJumpsOverTheTrapAndStopsAtTheWall()
     {
+        Enter("A1-1");
         Run("axis Horizontal 1;step 43;axis Horizontal 0;step 40");
         Assert.True(Hero.platformer.IsGrabbing());       // held in the ladder for half a second
         Run("axis Vertical 1;step 40");
@@ -61,6 +60,7 @@ public class LevelTests
     [Fact]
     public void GemMovesCheckPointAndKeyLightsItsIcon()
     {
+        Enter("A1-1");
         Run("axis Horizontal 1;step 30");
         Assert.Equal(1, LevelCtrl.instance.GetPickedDiamondCount());
         Assert.Equal(new Vector3(2, 0.8f, 0), LevelCtrl.instance.GetCheckPoint().transform.position);
@@ -73,6 +73,7 @@ public class LevelTests
     [Fact]
     public void TrapKillsRevivesAtCheckPointOnceThenShowsDiePanel()
     {
+        Enter("A1-1");
         Run("axis Horizontal -1;step 40");
         Assert.True(Hero.IsDead());
         Run("axis Horizontal 0;step 50");
@@ -90,6 +91,7 @@ public class LevelTests
     [Fact]
     public void FallingOutOfTheWorldKillsAndRevivesAtTheGem()
     {
+        Enter("A1-1");
         Run("axis Horizontal 1;step 130;axis Horizontal 0;step 30");
         Assert.True(Pos.y < 0 && Hero.IsAlive());        // off the edge of Ground_0, into the gap
         Run("step 50");
@@ -102,6 +104,7 @@ public class LevelTests
     [Fact]
     public void LastGemOpensGatePansCameraAndGateCompletesTheLevel()
     {
+        Enter("A1-1");
         var gate = LevelCtrl.instance.gate;
         var cam = GameMain.instance.camCtrl;
         Run("axis Horizontal 1;step 38;axis Horizontal 0;step 40;axis Vertical 1;step 25");
@@ -124,5 +127,24 @@ public class LevelTests
         Assert.False((bool)level("A1-2challenge")["unlock"]);
         Assert.Equal(1, (int)save["levelCompleteCount"][1]);
         Assert.True(LevelManager.instance.levels["A1-1"].reward.gold > 0);
+    }
+
+    [Fact]
+    public void BossLevelGateOpensOnlyByCallAndItsClearUnlocksTheSkill()
+    {
+        string scenes = Path.Combine(Engine.DataFolder, "Scenes");
+        Directory.CreateDirectory(scenes);
+        File.Copy(Path.Combine(Engine.ScenesFolder, "A1-1.scene"), Path.Combine(scenes, "A1-Boss.scene"));
+        Engine.ScenesFolder = scenes;
+        Enter("A1-Boss");
+        Run("axis Horizontal 1;step 38;axis Horizontal 0;step 40;axis Vertical 1;step 50");
+        Assert.Equal(2, LevelCtrl.instance.GetPickedDiamondCount());
+        Assert.False(LevelCtrl.instance.gate.IsOpened());   // gems do not open a boss level's gate
+        LevelCtrl.instance.OpenGate();                      // as the boss's death does
+        Run("axis Vertical -1;step 80;axis Vertical 0;axis Horizontal 1;step 70;press Jump;step 150;release Jump;axis Horizontal -1;step 90;step 120");
+        Assert.False(LevelManager.instance.IsCurrentLevelRunning());
+        player.Stop();
+        var save = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(Engine.DataFolder, "DefaultUser.json")));
+        Assert.Contains(2, save["unlockedSkill"].AsArray().Select(n => (int)n));
     }
 }
