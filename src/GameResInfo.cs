@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GameBasic.IO;
+using GameBasic.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
