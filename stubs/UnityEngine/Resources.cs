@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's Resources and TextAsset: assets read from the Resources folder of the output.
+// Stand-in for the Unity engine's Resources and TextAsset: assets read from the Resources folder of the output
+// (and, for what the scenes supply themselves, such as skeletons and prefabs placed only by scenes, from the scenes folder).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,9 +62,15 @@ namespace UnityEngine
 		}
 
 		// The file of that Resources path and extension; names match without regard to case, as in the engine.
+		// A path missing from Resources is looked up under the scenes folder, which holds the scenes' own assets.
 		static string Find(string path, string ext)
 		{
-			string file = Path.Combine(Engine.ResourcesFolder, path + ext);
+			return Find(Engine.ResourcesFolder, path, ext) ?? (Engine.ScenesFolder != null ? Find(Engine.ScenesFolder, path, ext) : null);
+		}
+
+		static string Find(string folder, string path, string ext)
+		{
+			string file = Path.Combine(folder, path + ext);
 			if (File.Exists(file)) return file;
 			string dir = Path.GetDirectoryName(file);
 			if (!Directory.Exists(dir)) return null;
