@@ -158,15 +158,15 @@ public class GamePlayMenuTests
         Hero.transform.position = LevelCtrl.instance.gate.transform.position;
         Run("step 70");
         Level level = LevelManager.instance.levels["A1-1"];
-        int reward = level.reward.gold;
+        float reward = level.reward.gold;
         Assert.True(Menu.lcPanel.activeInHierarchy && reward > 0);
         Run("step 30");
         string half = Menu.lcLevelRewardTxt.text;
         Run("step 90");
-        Assert.NotEqual(" × " + reward, half);
-        Assert.Equal(" × " + reward, Menu.lcLevelRewardTxt.text);
+        Assert.NotEqual(" × " + reward.ToString("####"), half);
+        Assert.Equal(" × " + reward.ToString("####"), Menu.lcLevelRewardTxt.text);
         Assert.Equal(Menu.UpdateConversionTime(level.data.completeTime), Menu.lcCompleteTxt.text);
-        int gold = UserData.instance.gold;
+        float gold = UserData.instance.gold;
         Run("click CompletePanel/Btn_MainMenu;step 30");
         Assert.Equal(gold + reward, UserData.instance.gold);
     }
