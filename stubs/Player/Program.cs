@@ -222,7 +222,7 @@ public class ConsolePlayer
         if (dropdown != null)
         {
             if (!dropdown.IsActive() || !dropdown.IsInteractable()) { Error(name + " can't be clicked"); return; }
-            dropdown.Choose(index);
+            dropdown.value = index;
         }
         else if (found[0].GetComponent<UIVerticalScroller>() != null)
             found[0].GetComponent<UIVerticalScroller>().SnapToElement(index);

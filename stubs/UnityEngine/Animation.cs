@@ -1,24 +1,13 @@
 // Stand-in for the Unity engine's legacy animation: Animation, AnimationState, AnimationClip.
-// Nothing moves; the states keep their time, speed and whether they play.
-using System.Collections;
+// Nothing moves; the states keep their time, speed and whether they play (clips play once).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode
-	{
-		Default = 0,
-		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8,
-	}
-
 	public sealed class AnimationClip : Object
 	{
 		/// <summary>Seconds; art is not shipped, so a placeholder clip lasts 0 s.</summary>
 		public float length { get; internal set; }
-		public WrapMode wrapMode;
 	}
 
 	/// <summary>
@@ -69,14 +58,13 @@ namespace UnityEngine
 			get
 			{
 				if (!on) return false;
-				if (clip.wrapMode != WrapMode.Default && clip.wrapMode != WrapMode.Once) return true;
 				float t = time;
 				return speedValue >= 0 ? t < length : t > 0;
 			}
 		}
 	}
 
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed class Animation : Behaviour
 	{
 		/// <summary>The default clip, played by Play().</summary>
 		public AnimationClip clip;
@@ -113,22 +101,6 @@ namespace UnityEngine
 			get { return Find(name); }
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (var s in States)
-					if (s.playing) return true;
-				return false;
-			}
-		}
-
-		public bool IsPlaying(string name)
-		{
-			var s = this[name];
-			return s != null && s.playing;
-		}
-
 		public bool Play()
 		{
 			return clip != null && Play(clip.name);
@@ -152,29 +124,10 @@ namespace UnityEngine
 		public void Stop()
 		{
 			foreach (var s in States)
-				Stop(s);
-		}
-
-		public void Stop(string name)
-		{
-			var s = this[name];
-			if (s != null) Stop(s);
-		}
-
-		static void Stop(AnimationState s)
-		{
-			s.enabled = false;
-			s.time = 0;
-		}
-
-		public int GetClipCount()
-		{
-			return States.Count;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return States.GetEnumerator();
+			{
+				s.enabled = false;
+				s.time = 0;
+			}
 		}
 	}
 }

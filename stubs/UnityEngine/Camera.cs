@@ -11,7 +11,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
-		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 
 		public Camera()
 		{
@@ -50,18 +49,6 @@ namespace UnityEngine
 			float vx = (position.x - c.x) / (2 * h * aspect) + 0.5f;
 			float vy = (position.y - c.y) / (2 * h) + 0.5f;
 			return new Vector3(vx * Screen.width, vy * Screen.height, d);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			Vector3 c = transform.position;
-			float h = HalfHeight(position.z);
-			return new Vector3(c.x + (position.x - 0.5f) * 2 * h * aspect, c.y + (position.y - 0.5f) * 2 * h, c.z + position.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
 		}
 	}
 }

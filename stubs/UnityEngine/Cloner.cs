@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	internal static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcRoot = original is Component c ? c.gameObject : original as GameObject;
@@ -40,11 +40,6 @@ namespace UnityEngine
 				rt.m_Parent = parent;
 				parent.m_Children.Add(rt);
 				root.m_DontDestroy = parent.gameObject.m_DontDestroy;
-				if (worldPositionStays)
-				{
-					rt.position = st.position;
-					rt.rotation = st.rotation;
-				}
 			}
 			else if (!position.HasValue)
 			{

@@ -9,7 +9,6 @@ namespace UnityEngine
 		static string Text(object message) => message == null ? "Null" : message.ToString();
 
 		public static void Log(object message) => Write(Text(message));
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args));
 		public static void LogWarning(object message) => Write("Warning: " + Text(message));
 		public static void LogError(object message) => Write("Error: " + Text(message));
@@ -17,6 +16,5 @@ namespace UnityEngine
 
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 	}
 }

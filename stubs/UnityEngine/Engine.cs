@@ -36,15 +36,6 @@ namespace UnityEngine
 					if (!s_Objects[i].m_Destroyed) yield return s_Objects[i];
 			}
 		}
-		// Every live MonoBehaviour, in creation order.
-		internal static IEnumerable<MonoBehaviour> AllBehaviours
-		{
-			get
-			{
-				for (int i = 0; i < s_Behaviours.Count; i++)
-					if (!s_Behaviours[i].m_Destroyed) yield return s_Behaviours[i];
-			}
-		}
 
 		internal static void Register(GameObject go) => s_Objects.Add(go);
 		internal static void RegisterBehaviour(MonoBehaviour mb) => s_Behaviours.Add(mb);
@@ -55,7 +46,6 @@ namespace UnityEngine
 			if (obj == null) return;
 			s_PendingDestroy.Add((obj, Time.time + t));
 		}
-		internal static void DestroyNow(Object obj) { Physics2D.Destroying(obj); Lifecycle.Destroy(obj); }
 
 		public static void Reset()
 		{
@@ -86,11 +76,10 @@ namespace UnityEngine
 		public static void Boot(string startScene, Action createStartObjects)
 		{
 			LoadScriptAssemblies();
-			RunInitializeMethods(RuntimeInitializeLoadType.BeforeSceneLoad);
 			SceneManager.LoadNow(startScene);
 			createStartObjects?.Invoke();
 			SceneManager.RaiseLoaded();
-			RunInitializeMethods(RuntimeInitializeLoadType.AfterSceneLoad);
+			RunInitializeMethods();
 		}
 
 		// As in the engine, the scripts are loaded before the first scene names their types: the
@@ -104,7 +93,7 @@ namespace UnityEngine
 						try { Assembly.Load(r); } catch (IOException) { }
 		}
 
-		static void RunInitializeMethods(RuntimeInitializeLoadType when)
+		static void RunInitializeMethods()
 		{
 			string self = typeof(Engine).Assembly.GetName().Name;
 			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
@@ -117,7 +106,7 @@ namespace UnityEngine
 					foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
 						var a = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-						if (a == null || a.loadType != when || m.GetParameters().Length != 0 || m.ContainsGenericParameters) continue;
+						if (a == null || m.GetParameters().Length != 0 || m.ContainsGenericParameters) continue;
 						try { m.Invoke(null, null); }
 						catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 					}

@@ -17,7 +17,6 @@ namespace UnityEngine
 		// Kept across scene loads (root marked by DontDestroyOnLoad, and everything under it).
 		internal bool m_DontDestroy;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool asset)
@@ -46,8 +45,6 @@ namespace UnityEngine
 		}
 		internal bool IsLive => !m_IsAsset && !m_Destroyed;
 
-		public bool CompareTag(string tag) => m_Tag == tag;
-
 		public void SetActive(bool value)
 		{
 			if (m_ActiveSelf == value) return;
@@ -71,8 +68,7 @@ namespace UnityEngine
 				Transform.MakeRect(this);
 			if (componentType == typeof(RectTransform)) return transform;
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this;
 			m_Components.Add(c);
@@ -136,7 +132,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
 		public static GameObject Find(string name)
 		{
@@ -150,7 +145,6 @@ namespace UnityEngine
 			GameObject[] all = FindGameObjectsWithTag(tag);
 			return all.Length > 0 ? all[0] : null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> list = new List<GameObject>();

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		X = 120,
 	}
@@ -29,13 +28,10 @@ namespace UnityEngine
 
 	public sealed class Input
 	{
-		public static bool GetKey(KeyCode key) { return InputDevice.keys.Held(key); }
 		public static bool GetKeyDown(KeyCode key) { return InputDevice.keys.Down(key); }
-		public static bool GetKeyUp(KeyCode key) { return InputDevice.keys.Up(key); }
 
 		public static bool GetMouseButton(int button) { return InputDevice.mouseButtons.Held(button); }
 		public static bool GetMouseButtonDown(int button) { return InputDevice.mouseButtons.Down(button); }
-		public static bool GetMouseButtonUp(int button) { return InputDevice.mouseButtons.Up(button); }
 		public static Vector3 mousePosition { get { return InputDevice.mousePosition; } }
 
 		public static bool GetButton(string name) { return InputDevice.buttons.Held(name); }
@@ -66,13 +62,9 @@ namespace UnityEngine
 		static readonly Queue<List<Event>> pendingGui = new Queue<List<Event>>();
 		internal static List<Event> guiEvents = new List<Event>();
 
-		public static void SetKey(KeyCode key, bool down) { keys.Set(key, down); }
 		public static void PressKeyOneFrame(KeyCode key) { keys.PressOneFrame(key); }
 		public static void SetButton(string name, bool down) { buttons.Set(name, down); }
 		public static void SetAxis(string name, float value) { axes[name] = value; }
-		public static void SetMouseButton(int button, bool down) { mouseButtons.Set(button, down); }
-		/// <summary>Mouse position in screen pixels, origin bottom-left.</summary>
-		public static void SetMousePosition(Vector2 position) { mousePosition = new Vector3(position.x, position.y, 0); }
 
 		/// <summary>
 		/// A drag with the left mouse button over the coming frames: the button goes down at

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		int m_Mask;
 
-		public int value { get => m_Mask; set => m_Mask = value; }
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
@@ -21,7 +20,6 @@ namespace UnityEngine
 				if (!string.IsNullOrEmpty(names[i]) && names[i] == layerName) return i;
 			return -1;
 		}
-		public static string LayerToName(int layer) => layer >= 0 && layer < Settings.layers.Length ? Settings.layers[layer] ?? "" : "";
 
 		// Unknown names are ignored.
 		public static int GetMask(params string[] layerNames)

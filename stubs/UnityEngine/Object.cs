@@ -26,14 +26,12 @@ namespace UnityEngine
 			return ReferenceEquals(x, y);
 		}
 		public static bool operator !=(Object x, Object y) => !(x == y);
-		public static implicit operator bool(Object exists) => !IsNull(exists);
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 
 		// Destroyed at the end of the frame (or after t seconds of game time).
 		public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
 		// Keeps a root object (with its children) alive across scene loads.
 		public static void DontDestroyOnLoad(Object target)
@@ -48,16 +46,9 @@ namespace UnityEngine
 			go.SetDontDestroy(true);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-			=> (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
+		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null, null);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-			=> (T)Cloner.Clone(original, null, false, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-			=> (T)Cloner.Clone(original, parent, false, position, rotation);
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, false, position, rotation);
+			=> (T)Cloner.Clone(original, null, position, rotation);
 	}
 }

@@ -57,17 +57,6 @@ namespace UnityEngine
 				get { return system.startColor; }
 				set { system.startColor = value; }
 			}
-
-			public float duration
-			{
-				get { return system.duration; }
-			}
-
-			public bool loop
-			{
-				get { return system.loop; }
-				set { system.loop = value; }
-			}
 		}
 
 		public struct MinMaxGradient

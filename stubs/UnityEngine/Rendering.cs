@@ -14,7 +14,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public int sortingOrder;
 	}
 
 	public sealed class SpriteRenderer : Renderer

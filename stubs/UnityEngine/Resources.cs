@@ -8,11 +8,8 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		readonly byte[] m_Bytes;
-		public TextAsset(string text) { this.text = text ?? ""; m_Bytes = System.Text.Encoding.UTF8.GetBytes(this.text); }
-		internal TextAsset(string text, byte[] bytes) { this.text = text; m_Bytes = bytes; }
+		internal TextAsset(string text) { this.text = text; }
 		public string text { get; }
-		public byte[] bytes => m_Bytes;
 		public override string ToString() => text;
 	}
 
@@ -41,7 +38,7 @@ namespace UnityEngine
 				{
 					string file = Find(path, ext);
 					if (file != null)
-						return Cached("text:" + file, () => new TextAsset(File.ReadAllText(file), File.ReadAllBytes(file)) { name = name });
+						return Cached("text:" + file, () => new TextAsset(File.ReadAllText(file)) { name = name });
 				}
 			if (t == typeof(GameObject))
 				return Cached("empty:" + path, () => new GameObject(name, true));

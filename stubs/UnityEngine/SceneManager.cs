@@ -9,20 +9,17 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{
 		internal string m_Name;
 		public string name => m_Name;
-		public bool IsValid() => m_Name != null;
 
 		// The live root objects of the active scene (those kept by DontDestroyOnLoad are not in it).
 		public GameObject[] GetRootGameObjects()
@@ -45,7 +42,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene() => new Scene { m_Name = s_Active };
 
 		// The load happens at the end of the current frame, as in the engine.
-		public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
 
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -47,17 +47,9 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
 
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-			=> position = position + (relativeTo == Space.Self ? rotation * translation : translation);
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-			if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self)
-			=> Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+		public void Translate(Vector3 translation) => position = position + rotation * translation;
+		public void Rotate(Vector3 eulers) => localRotation = m_LocalRotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z);
+		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
 		public Transform parent { get => m_Parent; set => SetParent(value, true); }
 		public int childCount => m_Children.Count;

@@ -19,8 +19,6 @@ namespace DragonBones
         public List<string> animationNames { get { return _armature.armatureData.animationNames; } }
         public AnimationState lastAnimationState { get { return _lastState; } }
         public string lastAnimationName { get { return _lastState != null ? _lastState.name : null; } }
-        public bool isPlaying { get { return _lastState != null && _lastState.isPlaying; } }
-        public bool isCompleted { get { return _lastState != null && _lastState.isCompleted; } }
 
         /// <summary>
         /// Starts the named animation from its beginning, replacing the current one. playTimes -1
@@ -57,15 +55,6 @@ namespace DragonBones
                 animationName = animationNames[0];
             }
             return FadeIn(animationName, 0, playTimes);
-        }
-
-        /// <summary>Pauses the last animation (only if it has the given name, when one is given).</summary>
-        public void Stop(string animationName = null)
-        {
-            if (_lastState != null && (animationName == null || animationName == _lastState.name))
-            {
-                _lastState.Stop();
-            }
         }
 
         internal void AdvanceTime(float passedTime)

@@ -26,9 +26,6 @@ namespace DragonBones
         public bool isPlaying { get { return _playing && !_completed; } }
         public bool isCompleted { get { return _completed; } }
         public float totalTime { get { return animationData != null ? animationData.duration : 0; } }
-        public int currentPlayTimes { get { return totalTime > 0 ? (int)(_time / totalTime) : (_completed ? playTimes : 0); } }
-        /// <summary>Seconds into the current loop.</summary>
-        public float currentTime { get { return _completed ? totalTime : (totalTime > 0 ? _time % totalTime : 0); } }
 
         public void Play()
         {

@@ -13,7 +13,6 @@ namespace DragonBones
         public string armatureName;
         /// <summary>The animation played when the armature starts (it is not changed by later plays).</summary>
         public string animationName;
-        public int sortingOrder;
 
         readonly ColorTransform _color = new ColorTransform();
         readonly Dictionary<string, ListenerDelegate<EventObject>> _listeners = new Dictionary<string, ListenerDelegate<EventObject>>();
@@ -54,12 +53,6 @@ namespace DragonBones
         {
             ListenerDelegate<EventObject> old;
             _listeners[type] = _listeners.TryGetValue(type, out old) ? old + listener : listener;
-        }
-
-        public void RemoveDBEventListener(string type, ListenerDelegate<EventObject> listener)
-        {
-            ListenerDelegate<EventObject> old;
-            if (_listeners.TryGetValue(type, out old)) _listeners[type] = old - listener;
         }
 
         internal void DispatchDBEvent(string type, EventObject eventObject)

@@ -10,7 +10,7 @@ namespace TeamUtility.IO
 {
     public enum PlayerID
     {
-        One, Two, Three, Four
+        One
     }
 
     public enum InputType

@@ -24,15 +24,6 @@ namespace UnityEngine
             return Physics2D.CastBox(WorldBox(), direction, distance, results, this, c => contactFilter.Accepts(c), contactFilter);
         }
 
-        /// <summary>Without a filter: the layers this collider's layer collides with, triggers included.</summary>
-        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity)
-        {
-            if (!InWorld)
-                return 0;
-            int layer = gameObject.layer;
-            return Physics2D.CastBox(WorldBox(), direction, distance, results, this, c => Physics2D.LayersCollide(layer, c.gameObject.layer));
-        }
-
         // The box in world space; a plain Collider2D is a point at the transform.
         internal virtual PhysicsBox WorldBox()
         {

@@ -29,11 +29,6 @@ namespace UnityEngine.UI
 			get { return m_CaptionText; }
 		}
 
-		public List<OptionData> options
-		{
-			get { return m_Options; }
-		}
-
 		public DropdownEvent onValueChanged
 		{
 			get { return m_OnValueChanged; }
@@ -53,14 +48,6 @@ namespace UnityEngine.UI
 					m_CaptionText.text = m_Options[m_Value].text;
 				m_OnValueChanged.Invoke(m_Value);
 			}
-		}
-
-		// A choice from the open list, as the player makes it: only when active, enabled and interactable.
-		internal void Choose(int index)
-		{
-			if (!IsActive() || !IsInteractable())
-				return;
-			value = index;
 		}
 	}
 }

@@ -23,13 +23,5 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(m_IsOn);
 			}
 		}
-
-		// A click, as the player makes it: flips isOn when active, enabled and interactable.
-		internal void Press()
-		{
-			if (!IsActive() || !IsInteractable())
-				return;
-			isOn = !isOn;
-		}
 	}
 }
