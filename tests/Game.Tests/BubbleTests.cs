@@ -13,14 +13,9 @@ public class BubbleTests
     ConsolePlayer player;
     void Enter(string level, int skill = 0)
     {
-        player = GameStart.Boot(output);
-        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
-        Run("step 3");
+        player = LevelStart.Boot(output);
         UserData.instance.playerCurrentSkill = skill;
-        LevelManager.instance.LoadLevel(level);
-        for (int i = 0; i < 300 && (Hero == null || LevelCtrl.instance == null); i++)
-            Run("step 1");
-        Run("step 5");
+        LevelStart.Enter(player, level);
     }
 
     Player Hero { get { return GameMain.instance.player; } }

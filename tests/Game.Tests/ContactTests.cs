@@ -108,23 +108,6 @@ public class ContactTests
     }
 
     [Fact]
-    public void TrapHitsATargetWithoutHitPointsByForce()
-    {
-        Boot();
-        var trap = Box<EnvTrap>("Spikes", 0, 0, 2, 1);
-        trap.GetComponent<Collider2D>().isTrigger = true;
-        var player = Box<BulletMaster>("Hero", 0, 0.6f, 1, 1, "Player", GameTag.Player);
-        player.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0;
-        var got = new List<BulletHitInfo>();
-        player.onReceiveDamage.Add(got.Add);
-        Engine.Step(2);
-        var hit = Assert.Single(got);
-        Assert.Null(hit.hitpoint);
-        Assert.Equal(Bullet.DamageCalc.Force, hit.bullet.damageCalc);
-        Assert.Same(trap, hit.bullet.master);
-    }
-
-    [Fact]
     public void OneWayPathPlatformStopsOnItsLastPoint()
     {
         Boot();

@@ -13,13 +13,8 @@ public class FirelordTests
 
     void Enter(string level)
     {
-        player = GameStart.Boot(output);
-        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
-        player.Run("step 3");
-        LevelManager.instance.LoadLevel(level);
-        for (int i = 0; i < 300 && (GameMain.instance.player == null || LevelCtrl.instance == null); i++)
-            player.Run("step 1");
-        Run("step 5");
+        player = LevelStart.Boot(output);
+        LevelStart.Enter(player, level);
     }
 
     Player Hero { get { return GameMain.instance.player; } }

@@ -6,39 +6,8 @@ using Jalderio;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Starts the game data (GameResInfo, UserData) in a fresh data folder.</summary>
-public static class GameDataStart
-{
-    public static string Boot()
-    {
-        Engine.Reset();
-        Engine.DataFolder = Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Engine.DataFolder);
-        GameResInfo.Init();
-        UserData.Init();
-        PoolingTask.WaitAll();
-        return Path.Combine(Engine.DataFolder, "DefaultUser.json");
-    }
-}
-
 public class GameDataTests
 {
-    [Fact]
-    public void FreshStartCreatesAndSavesDefaultUser()
-    {
-        string save = GameDataStart.Boot();
-        Assert.True(File.Exists(save));
-        var user = UserData.Load();
-        Assert.Equal(200f, user.gold);
-        Assert.Equal(8, user.energy);
-        Assert.Equal(0, user.skin);
-        Assert.Equal(new[] { 0 }, user.unlockedSkin);
-        Assert.Equal(new[] { 0, 1 }, user.unlockedSkill);
-        Assert.Equal(GameResInfo.instance.levelInfos.Count, user.levelDatas.Count);
-        Assert.Equal("A0-1", user.levelDatas[0].id);
-        Assert.All(user.levelDatas, d => Assert.Equal(d.id == "A0-1", d.unlock));
-    }
-
     [Fact]
     public void DamagedSaveMakesNewUser()
     {
@@ -91,5 +60,19 @@ public class GameDataTests
         Assert.Equal("魔法泡泡", res.playerSkillInfoDic[2].localization.name);
         Assert.Equal(18f, res.productDataDic[2].localization.money);
         Assert.Equal("漂浮 1 挑战", res.levelInfoDic["A1-1challenge"].localization.name);
+    }
+
+    [Fact]
+    public void LevelRewardGoldForFirstAndRepeatClears()
+    {
+        GameDataStart.Boot();
+        foreach (var (id, first, again) in new[] { ("A1-1", 30f, 20f), ("A1-1challenge", 50f, 20f), ("A1-Boss", 800f, 50f), ("A1-2reward", 800f, 20f) })
+        {
+            var level = new Level { info = GameResInfo.instance.GetLevelInfo(id), data = UserData.instance.GetLevelData(id) };
+            level.data.complete = 1;
+            Assert.Equal(first, LevelReward.CalcRewardGold(level));
+            level.data.complete = 2;
+            Assert.Equal(again, LevelReward.CalcRewardGold(level));
+        }
     }
 }

@@ -14,9 +14,7 @@ public class GamePlayMenuTests
 
     public GamePlayMenuTests()
     {
-        player = GameStart.Boot(output);
-        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
-        Run("step 3");
+        player = LevelStart.Boot(output);
         UserData.instance.GetLevelData("A0-1").complete = 1;
         UserData.instance.GetLevelData("A0-2").complete = 1;
         UserData.instance.GetLevelData("A1-1").unlock = true;
@@ -36,8 +34,7 @@ public class GamePlayMenuTests
     void Enter()
     {
         Run("click Btn_Enter;step 60;choose Scroll 1;step 30;click WorldItem_1;step 30;click Btn_A1-1;step 30;click Btn_Normal");
-        for (int i = 0; i < 300 && (Hero == null || LevelCtrl.instance == null || Menu == null); i++)
-            Run("step 1");
+        LevelStart.WaitForLevel(player, "A1-1");
         Run("step 5");
     }
 

@@ -14,19 +14,11 @@ public class LevelTests
 
     public LevelTests()
     {
-        player = GameStart.Boot(output);
-        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
-        player.Run("step 3");
+        player = LevelStart.Boot(output);
         UserData.instance.guideOnly = false;             // the jump tutorial (TipsGuide_Jump) already seen
     }
 
-    void Enter(string levelId)
-    {
-        LevelManager.instance.LoadLevel(levelId);
-        for (int i = 0; i < 300 && (GameMain.instance.player == null || LevelCtrl.instance == null); i++)
-            player.Run("step 1");
-        Run("step 5");
-    }
+    void Enter(string levelId) { LevelStart.Enter(player, levelId); }
 
     Player Hero { get { return GameMain.instance.player; } }
     Vector3 Pos { get { return Hero.transform.position; } }

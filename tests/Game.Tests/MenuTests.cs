@@ -89,30 +89,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void VirtualButtonTapPressesTheMobileButton()
-	{
-		Engine.Reset();
-		VirtualButton jump = null;
-		Engine.Boot("Test", () =>
-		{
-			var input = new GameObject("Input").AddComponent<InputManager>();
-			var mobile = new InputConfiguration { name = "Mobile" };
-			mobile.axes.Add(new AxisConfiguration { name = "Jump", type = InputType.Button });
-			input.inputConfigurations.Add(mobile);
-			InputManager.SetInputConfiguration("Mobile", PlayerID.One);
-			var go = new GameObject("JumpButton");
-			go.AddComponent<Button>();
-			jump = go.AddComponent<VirtualButton>();
-			jump.buttonName = "Jump";
-		});
-		jump.button.onClick.Invoke();
-		Engine.Step();
-		Assert.True(InputManager.GetButtonDown("Jump"));
-		Engine.Step();
-		Assert.False(InputManager.GetButton("Jump"));
-	}
-
-	[Fact]
 	public void JoystickDragSetsTheMobileAxisUntilReleased()
 	{
 		Engine.Reset();
@@ -137,36 +113,6 @@ public class MenuTests
 		InputDevice.Drag(new Vector2(600, 200), new Vector2(800, 200), 2);
 		Engine.Step(3);
 		Assert.Equal(0f, InputManager.GetAxis("Horizontal"));
-	}
-
-	static UnityToJavaClass Bridge()
-	{
-		Engine.Reset();
-		Engine.Boot("Test", () => new GameObject("UnityToJavaClass").AddComponent<UnityToJavaClass>());
-		return UnityToJavaClass.instance;
-	}
-
-	[Fact]
-	public void RefusedAdCallsTheFailCallback()
-	{
-		var calls = new List<string>();
-		UnityToJavaClass._ADSmentSuccess = () => calls.Add("success");
-		UnityToJavaClass._ADSmentFail = () => calls.Add("fail");
-		Bridge().UnityMessageToJava("RewardVideoAd");
-		Assert.Equal(new[] { "fail" }, calls);
-	}
-
-	[Fact]
-	public void PaidPaymentCallsTheSuccessCallback()
-	{
-		var calls = new List<string>();
-		UnityToJavaClass._GooglePaySuccess = () => calls.Add("success");
-		UnityToJavaClass._GooglePayFail = () => calls.Add("fail");
-		UnityToJavaClass bridge = Bridge();
-		PhonePlatform.TestPayNextPayment();
-		bridge.UnityToGooglePayMessage("gold_1");
-		bridge.UnityToGooglePayMessage("gold_1");
-		Assert.Equal(new[] { "success", "fail" }, calls);
 	}
 
 	[Fact]

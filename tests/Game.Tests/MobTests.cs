@@ -3,35 +3,20 @@ using System.Collections.Generic;
 using System.IO;
 using Jalderio;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Enemies and traps in the scenes of Data/Scenes (A0-1 mobs, A0-2 molten tree, MobGenerator, Lasers),
 // loaded through LevelManager with the player in them; their armatures come from Data/MobsRes.
-public class MobTests : IDisposable
+public class MobTests
 {
     readonly ConsolePlayer player;
 
     public MobTests()
     {
-        player = GameStart.Boot(new StringWriter());
-        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
-        Run("step 3");
+        player = LevelStart.Boot(new StringWriter());
     }
 
-    public void Dispose()
-    {
-        Engine.ScenesFolder = null;
-        Engine.Reset();
-    }
-
-    void Load(string scene)
-    {
-        LevelManager.instance.LoadLevel(scene);
-        for (int i = 0; i < 300 && (SceneManager.GetActiveScene().name != scene || GameMain.instance.player == null); i++)
-            Run("step 1");
-        Run("step 2");
-    }
+    void Load(string scene) { LevelStart.Enter(player, scene, 2); }
 
     void Run(string commands)
     {

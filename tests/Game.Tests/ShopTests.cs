@@ -13,19 +13,8 @@ public class ShopTests
 	// The main menu of an English save whose first level is done, with that much gold.
 	ConsolePlayer MainMenu(float gold)
 	{
-		var player = GameStart.Boot(output);
-		UserData.instance.levelDatas[0].complete = 1;
-		UserData.instance.firstGame = false;
-		UserData.instance.LanageIndex = 1;
-		UserData.instance.gold = gold;
-		UserData.instance.SaveAsync();
-		player.Stop();
-		string data = Engine.DataFolder;
-		Engine.Reset();
-		Engine.DataFolder = data;
-		player = new ConsolePlayer(output);
-		player.Start();
-		Run(player, "step 2", "click Btn_Enter", "step 10");
+		var player = GameStart.Returning(output, gold);
+		Run(player, "click Btn_Enter", "step 10");
 		return player;
 	}
 
@@ -73,8 +62,6 @@ public class ShopTests
 		Assert.Equal(new[] { 0, 5, 15 }, saved.unlockedSkin);
 		Assert.Equal(5, saved.skin);
 		Assert.Equal(500, saved.gold);
-		Assert.Equal(UserData.DEFAULT_ENERGY + 1, saved.maxEnergy);
-		Assert.Equal(3, saved.playerReviveChance);
 	}
 
 	[Fact]

@@ -20,7 +20,7 @@ public class TimingTests
     }
 
     [Fact]
-    public void OneTimeTriggerFiresOncePerPutOn()
+    public void CountTriggerFiresOncePerPutOnAfterItsCountAndForItsLives()
     {
         var t = CountTrigger.CreateOneTime();
         Assert.False(t.Perform());
@@ -32,11 +32,7 @@ public class TimingTests
         t.PutOn();
         t.Cancel();
         Assert.False(t.Perform());
-    }
 
-    [Fact]
-    public void CountAndLivesOfATrigger()
-    {
         var counted = new CountTrigger(2);
         counted.PutOn();
         Assert.False(counted.Perform());

@@ -14,17 +14,7 @@ public class WelcomeTests
 {
 	readonly StringWriter output = new StringWriter();
 
-	// The game started again in the data folder of the last start, as a second start of the player.
-	ConsolePlayer Restart(bool reachable = false)
-	{
-		string data = Engine.DataFolder;
-		Engine.Reset();
-		Engine.DataFolder = data;
-		if (reachable) Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		var player = new ConsolePlayer(output);
-		player.Start();
-		return player;
-	}
+	ConsolePlayer Restart(bool reachable = false) { return GameStart.Restart(output, reachable); }
 
 	string Screen(ConsolePlayer player)
 	{
@@ -39,19 +29,7 @@ public class WelcomeTests
 		return File.ReadAllText(Path.Combine(Engine.DataFolder, "DefaultUser.json"));
 	}
 
-	// A save in English whose first level is done, and no first start any more.
-	ConsolePlayer BootWithA01Done()
-	{
-		var player = GameStart.Boot(output);
-		UserData.instance.LanageIndex = (int)Language.English_US;
-		UserData.instance.levelDatas[0].complete = 1;
-		UserData.instance.firstGame = false;
-		UserData.instance.SaveAsync();
-		player.Stop();
-		player = Restart();
-		player.Run("step 2");
-		return player;
-	}
+	ConsolePlayer BootWithA01Done() { return GameStart.Returning(output); }
 
 	[Fact]
 	public void FirstStartShowsWelcomeWithLanguageListOpen()
