@@ -40,6 +40,9 @@ namespace SimplePlatformer
 		/// </summary>
 		public Vector2 Velocity(Vector3 position, float dt)
 		{
+			// A body put back on the first point (the owner's reset) travels the path again.
+			if (type == Type.OneWay && points.Count > 0 && (Vector2)(points[0] - position) == Vector2.zero)
+				current = 0;
 			int next = type == Type.OneWay ? current + 1 : target;
 			if (dt <= 0 || next == current || next < 0 || next >= points.Count)
 				return Vector2.zero;

@@ -135,6 +135,20 @@ public class FirelordTests
     }
 
     [Fact]
+    public void LiftResetAfterReachingTheTopRunsThePathAgain()
+    {
+        Enter("A2-1");
+        var lift = GameObject.Find("Platform").transform;
+        Run("axis Horizontal 1;step 40;axis Horizontal 0;step 20;axis Vertical 1;step 2;axis Vertical 0;step 300");
+        Assert.Equal(5f, lift.position.y);
+        Hero.Kill();
+        Run("step 170");
+        Assert.Equal(1f, lift.position.y);
+        Run("step 100");
+        Assert.True(lift.position.y > 2.5f);
+    }
+
+    [Fact]
     public void MoltenBeamLightsThePillarItReachesAndKillsThePlayer()
     {
         Enter("A2-1");
