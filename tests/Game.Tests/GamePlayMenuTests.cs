@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The in-level menus and skills on level A1-1 (tests/Game.Tests/Data/Scenes), entered from the world map.</summary>
+/// <summary>The in-level menus and skills on level A1-1 (tests/Game.Tests/Data/Scenes), entered from the world map; tips bought on A0-1.</summary>
 public class GamePlayMenuTests
 {
     readonly StringWriter output = new StringWriter();
@@ -82,6 +82,23 @@ public class GamePlayMenuTests
         Assert.True(TextContentManager.Tipsinstance.gameObject.activeSelf);
         Assert.True(GameObject.Find("PL_GameTipsManager/Book_0/TextItem_0").activeInHierarchy);
         Assert.Equal(200, UserData.instance.gold);
+        Assert.False(Menu.dtBtn.gameObject.activeSelf || GameMain.instance.Paused);
+    }
+
+    [Fact]
+    public void TipsOnA01CostHundredGoldAndCannotBeBoughtWithLess()
+    {
+        UserData.instance.gold = 99;
+        LevelStart.Enter(player, "A0-1");
+        Run("click Btn_Tips;step 2");
+        Assert.False(Menu.dtContinueBtn.enabled);
+        Assert.Equal(99, UserData.instance.gold);
+        Assert.False(TextContentManager.Tipsinstance.gameObject.activeSelf);
+        UserData.instance.gold = 150;
+        Run("step 2;click Btn_Continue;step 2");
+        Assert.Equal(50, UserData.instance.gold);
+        Assert.True(GameObject.Find("PL_GameTipsManager/Book_0/TextItem_0").activeInHierarchy);
+        Assert.True(GameObject.Find("PL_GameTipsManager/Book_1/TextItem_1").activeInHierarchy);
         Assert.False(Menu.dtBtn.gameObject.activeSelf || GameMain.instance.Paused);
     }
 
