@@ -23,8 +23,7 @@ public class BubbleTests
 
     void Run(string commands)
     {
-        foreach (string line in commands.Split(';'))
-            Assert.True(player.Run(line));
+        LevelStart.Run(player, commands);
     }
 
     static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }

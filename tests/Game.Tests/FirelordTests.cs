@@ -21,8 +21,7 @@ public class FirelordTests
 
     void Run(string commands)
     {
-        foreach (string line in commands.Split(';'))
-            Assert.True(player.Run(line));
+        LevelStart.Run(player, commands);
     }
 
     MobFirelord Boss { get { return GameObject.Find("Firelord").GetComponent<MobFirelord>(); } }

@@ -25,8 +25,7 @@ public class GamePlayMenuTests
 
     void Run(string commands)
     {
-        foreach (string line in commands.Split(';'))
-            Assert.True(player.Run(line));
+        LevelStart.Run(player, commands);
         Assert.DoesNotContain("error:", output.ToString());
     }
 

@@ -20,8 +20,7 @@ public class MobTests
 
     void Run(string commands)
     {
-        foreach (string line in commands.Split(';'))
-            Assert.True(player.Run(line));
+        LevelStart.Run(player, commands);
     }
 
     static T Find<T>(string name) where T : Component

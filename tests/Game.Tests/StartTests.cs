@@ -81,6 +81,13 @@ public static class LevelStart
         Assert.True(player.Run("step " + settle));
     }
 
+    // Runs player commands separated by ';', each of which must keep the player going.
+    public static void Run(ConsolePlayer player, string commands)
+    {
+        foreach (string line in commands.Split(';'))
+            Assert.True(player.Run(line));
+    }
+
     // Steps until the level's scene is active and its player runs.
     public static void WaitForLevel(ConsolePlayer player, string level)
     {
