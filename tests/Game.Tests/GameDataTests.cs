@@ -27,7 +27,7 @@ public class GameDataTests
         GameDataStart.Boot();
         var res = GameResInfo.instance;
         Assert.Equal("A2-3", GameResInfo.ToLevelName(2, 3));
-        Assert.Equal("A1-1", res.GetNextLevelInfo(res.GetLevelInfo("A0-2")).id); // world 0 has no boss
+        Assert.Equal("A1-1", res.GetNextLevelInfo(res.GetLevelInfo("A0-1")).id); // world 0 has no boss
         Assert.Null(res.GetNextLevelInfo(res.GetLevelInfo("A1-2")));              // world 1 ends with its boss
         Assert.Equal("A2-1", res.GetNextLevelInfo(res.GetBossLevelInfo(1)).id);
         Assert.Equal(2, res.GetLevelInfoChallenge("A1-2").bossKeyCount);

@@ -16,7 +16,6 @@ public class GamePlayMenuTests
     {
         player = LevelStart.Boot(output);
         UserData.instance.GetLevelData("A0-1").complete = 1;
-        UserData.instance.GetLevelData("A0-2").complete = 1;
         UserData.instance.GetLevelData("A1-1").unlock = true;
     }
 

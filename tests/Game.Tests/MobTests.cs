@@ -5,7 +5,7 @@ using Jalderio;
 using UnityEngine;
 using Xunit;
 
-// Enemies and traps in the scenes of Data/Scenes (A0-1 mobs, A0-2 molten tree, MobGenerator, Lasers),
+// Enemies and traps in the scenes of Data/Scenes (A0-1 mobs, A1-1challenge molten tree, MobGenerator, Lasers),
 // loaded through LevelManager with the player in them; their armatures come from Data/MobsRes.
 public class MobTests
 {
@@ -113,7 +113,7 @@ public class MobTests
     [Fact]
     public void MoltenTreeSeesThePlayerDashesBouncesOffTheWallLightsUpAndDropsItsKeyInTheTrap()
     {
-        Load("A0-2");
+        Load("A1-1challenge");
         var tree = Find<MobMoltenTree>("MoltenTree");
         var key = Find<PickableItem>("BossKey_0");
         Assert.Same(tree.transform, key.transform.parent);

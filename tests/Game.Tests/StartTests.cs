@@ -121,4 +121,23 @@ public class StartTests
         Assert.All(user.levelDatas, d => Assert.Equal(d.id == "A0-1", d.unlock));
         Assert.Equal("A0-1", user.levelDatas[0].id);
     }
+
+    [Fact]
+    public void NewGameClearsA0_1AndOpensWorldOneWithA1_1Unlocked()
+    {
+        var output = new StringWriter();
+        var player = LevelStart.Boot(output);
+        LevelStart.Run(player, "click Btn_Enter");
+        LevelStart.WaitForLevel(player, "A0-1");
+        // Stomp the mob that walks up, then run left to the gem and through the gate it opens.
+        LevelStart.Run(player, "step 52;press Jump;step 20;release Jump;step 130;axis Horizontal -1;step 220;axis Horizontal 0");
+        Assert.True(UserData.instance.GetLevelData("A1-1").unlock);
+        LevelStart.Run(player, "click Btn_MainMenu;step 60;choose Scroll 1;step 100");
+        Assert.NotNull(GameObject.Find("WorldItem_2/Lock"));
+        Assert.Null(GameObject.Find("WorldItem_1/Lock"));                // world 1's lock has faded
+        LevelStart.Run(player, "click WorldItem_1;step 30;click Btn_A1-1;step 30;click Btn_Normal");
+        LevelStart.WaitForLevel(player, "A1-1");
+        Assert.Equal("A1-1", SceneManager.GetActiveScene().name);
+        Assert.DoesNotContain("error:", output.ToString());
+    }
 }
