@@ -20,7 +20,7 @@ namespace SimplePlatformer
 
 		public void Move(bool run)
 		{
-			rb2d.velocity = run ? mover.Velocity(transform.position, Time.deltaTime) : Vector2.zero;
+			rb2d.velocity = mover.Velocity(transform.position, run ? Time.deltaTime : 0);
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace SimplePlatformer
 		/// </summary>
 		public Vector2 Velocity(Vector3 position, float dt)
 		{
-			// A body put back on the first point (the owner's reset) travels the path again.
+			// Put back on the first point (a reset, seen stopped too: dt 0), it travels the path again.
 			if (type == Type.OneWay && points.Count > 0 && (Vector2)(points[0] - position) == Vector2.zero)
 				current = 0;
 			int next = type == Type.OneWay ? current + 1 : target;

@@ -140,6 +140,16 @@ public class FirelordTests
         Assert.Equal(1f, lift.position.y);
         Run("step 100");
         Assert.True(lift.position.y > 2.5f);
+        Run("step 200");
+        Assert.Equal(5f, lift.position.y);
+        Run("axis Horizontal 1;step 40;axis Horizontal 0;step 20;axis Vertical 1;step 2;axis Vertical 0;step 2");  // kindling taken: off
+        Assert.Single(Hero.fireKindling);
+        Hero.reviveChance = 1;                                                  // a bought revive
+        Hero.Kill();
+        Run("step 170");
+        Assert.Equal(1f, lift.position.y);
+        Run("step 30;axis Horizontal 1;step 40;axis Horizontal 0;step 20;axis Vertical 1;step 2;axis Vertical 0;step 160");  // put back: on
+        Assert.True(lift.position.y > 2.5f);
     }
 
     [Fact]
