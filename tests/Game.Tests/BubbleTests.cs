@@ -109,10 +109,10 @@ public class BubbleTests
         var boss = Find<MobBubble>("MobBubble");
         Run("step 60");
         Assert.Equal(new Vector3(12, 1.51f, 0), boss.transform.position);
-        Assert.Equal("sleep", boss.view.armature.animation.lastAnimationName);
+        Assert.Equal("sleep", boss.view.armature.animation.lastAnimationState.name);
         WalkRightTo(4.3f);
         Run("step 30");
-        Assert.Equal("jump", boss.view.armature.animation.lastAnimationName);
+        Assert.Equal("jump", boss.view.armature.animation.lastAnimationState.name);
         Assert.True(boss.transform.position.y > 3);
         Assert.Single(boss.bubbleChildren);
         Assert.True(boss.transform.localScale.x < 2);    // smaller by the bubble it shed
@@ -125,7 +125,7 @@ public class BubbleTests
         Run("step 220");
         Assert.False(Hero.IsDead());
         Assert.Equal(12f, boss.transform.position.x, 0);  // jumped back home to sleep
-        Assert.Equal("sleep", boss.view.armature.animation.lastAnimationName);
+        Assert.Equal("sleep", boss.view.armature.animation.lastAnimationState.name);
     }
 
     [Fact]
@@ -151,7 +151,7 @@ public class BubbleTests
         Assert.False(LevelCtrl.instance.gate.IsOpened());
         boss.Kill();
         Run("step 30");
-        Assert.Equal("die", boss.view.armature.animation.lastAnimationName);
+        Assert.Equal("die", boss.view.armature.animation.lastAnimationState.name);
         Run("step 40");
         Assert.True(boss == null && LevelCtrl.instance.gate.IsOpened());
         Assert.True(TextContentManager.storyInstance.gameObject.activeSelf);

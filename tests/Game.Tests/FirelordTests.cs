@@ -26,7 +26,7 @@ public class FirelordTests
 
     MobFirelord Boss { get { return GameObject.Find("Firelord").GetComponent<MobFirelord>(); } }
     MobFirelordFist Fist(string name) { return GameObject.Find(name).GetComponent<MobFirelordFist>(); }
-    string BodyAnim { get { return Boss.body.armature.animation.lastAnimationName; } }
+    string BodyAnim { get { return Boss.body.armature.animation.lastAnimationState.name; } }
 
     // Past x 6 the fight starts; its first phase's intro takes 2 s.
     void StartFight()
@@ -117,7 +117,7 @@ public class FirelordTests
         Run("axis Vertical 1;step 2;axis Vertical 0");
         Assert.Empty(Hero.fireKindling);
         Assert.NotNull(pillar.kindling);
-        Assert.Equal("onFire", pillar.GetComponent<GameObjectView>().armature.animation.lastAnimationName);
+        Assert.Equal("onFire", pillar.GetComponent<GameObjectView>().armature.animation.lastAnimationState.name);
         Assert.NotEqual(0f, lift.Find("View").localPosition.x);                 // shaking
         Run("step 60");
         Assert.Equal(1f, lift.position.y);                                      // shake, then 1 s delay

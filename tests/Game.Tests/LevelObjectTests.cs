@@ -83,7 +83,7 @@ public class LevelObjectTests : IDisposable
         var clone = GameObject.Find("Spawn").transform.Find("PlayerPF(Clone)");
         Assert.Equal(new Vector3(5f, 1f, 0f), clone.position);
         var armature = clone.GetComponentInDirectChildren<UnityArmatureComponent>();
-        Assert.Equal("run", armature.animation.lastAnimationName);
+        Assert.Equal("run", armature.animation.lastAnimationState.name);
     }
 
     [Fact]

@@ -63,7 +63,7 @@ public class ViewTests : IDisposable
         Engine.Step(6);
         Assert.Same(attack, view.PlayAnimation("attack", 0, 1, 2f));
         Engine.Step(30);
-        Assert.True(attack.isCompleted);
+        Assert.False(attack.isPlaying);
         Assert.NotSame(attack, view.PlayAnimation("attack", 0, 1));
         var again = view.PlayAnimation("idle");
         Assert.NotSame(idle, again);

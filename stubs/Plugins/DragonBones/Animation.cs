@@ -16,9 +16,7 @@ namespace DragonBones
         }
 
         public Dictionary<string, AnimationData> animations { get { return _armature.armatureData.animations; } }
-        public List<string> animationNames { get { return _armature.armatureData.animationNames; } }
         public AnimationState lastAnimationState { get { return _lastState; } }
-        public string lastAnimationName { get { return _lastState != null ? _lastState.name : null; } }
 
         /// <summary>
         /// Starts the named animation from its beginning, replacing the current one. playTimes -1
@@ -41,19 +39,9 @@ namespace DragonBones
             return _lastState;
         }
 
-        /// <summary>Plays the named animation at once; without a name resumes the last one, or starts the first.</summary>
-        public AnimationState Play(string animationName = null, int playTimes = -1)
+        /// <summary>Plays the named animation at once.</summary>
+        public AnimationState Play(string animationName, int playTimes = -1)
         {
-            if (string.IsNullOrEmpty(animationName))
-            {
-                if (_lastState != null && !_lastState.isCompleted)
-                {
-                    _lastState.Play();
-                    return _lastState;
-                }
-                if (animationNames.Count == 0) return null;
-                animationName = animationNames[0];
-            }
             return FadeIn(animationName, 0, playTimes);
         }
 

@@ -1,5 +1,5 @@
 // Stands in for the DragonBones runtime's AnimationState: one playing animation, its time, play
-// count and speed; it sends the frame events it passes and its loop and completion events.
+// count and speed; it sends the frame events it passes.
 namespace DragonBones
 {
     public class AnimationState
@@ -24,7 +24,6 @@ namespace DragonBones
         }
 
         public bool isPlaying { get { return _playing && !_completed; } }
-        public bool isCompleted { get { return _completed; } }
         public float totalTime { get { return animationData != null ? animationData.duration : 0; } }
 
         public void Play()
@@ -52,10 +51,6 @@ namespace DragonBones
             {
                 for (int loop = (int)(from / d); loop * d <= _time && isPlaying; loop++)
                 {
-                    if (loop > 0 && loop * d > from && loop * d <= _time && loop * d < end)
-                    {
-                        Dispatch(EventObject.LOOP_COMPLETE, null);
-                    }
                     foreach (var frame in animationData.frames)
                     {
                         float t = loop * d + frame.position;
@@ -63,22 +58,18 @@ namespace DragonBones
                         {
                             foreach (var e in frame.events)
                             {
-                                if (isPlaying) Dispatch(EventObject.FRAME_EVENT, e.name);
+                                if (isPlaying) Dispatch(e.name);
                             }
                         }
                     }
                 }
             }
-            if (complete && isPlaying)
-            {
-                _completed = true;
-                Dispatch(EventObject.COMPLETE, null);
-            }
+            if (complete && isPlaying) _completed = true;
         }
 
-        void Dispatch(string type, string eventName)
+        void Dispatch(string eventName)
         {
-            _armature.proxy.DispatchDBEvent(type, new EventObject { type = type, name = eventName, armature = _armature, animationState = this });
+            _armature.proxy.DispatchDBEvent(EventObject.FRAME_EVENT, new EventObject { name = eventName });
         }
     }
 }

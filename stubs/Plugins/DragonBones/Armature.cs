@@ -25,29 +25,18 @@ namespace DragonBones
     public class ColorTransform
     {
         public float alphaMultiplier = 1;
-        public float redMultiplier = 1;
-        public float greenMultiplier = 1;
-        public float blueMultiplier = 1;
 
         public void CopyFrom(ColorTransform value)
         {
             alphaMultiplier = value.alphaMultiplier;
-            redMultiplier = value.redMultiplier;
-            greenMultiplier = value.greenMultiplier;
-            blueMultiplier = value.blueMultiplier;
         }
     }
 
     public class EventObject
     {
         public const string FRAME_EVENT = "frameEvent";
-        public const string LOOP_COMPLETE = "loopComplete";
-        public const string COMPLETE = "complete";
 
-        public string type;
-        /// <summary>The frame event's name; null for loop and completion events.</summary>
+        /// <summary>The frame event's name.</summary>
         public string name;
-        public Armature armature;
-        public AnimationState animationState;
     }
 }

@@ -45,7 +45,6 @@ namespace DragonBones
                         {
                             var anim = ParseAnimation(an, rate);
                             armature.animations[anim.name] = anim;
-                            armature.animationNames.Add(anim.name);
                         }
                     }
                     data.armatures[armature.name] = armature;
@@ -103,7 +102,6 @@ namespace DragonBones
     {
         public string name;
         public readonly Dictionary<string, AnimationData> animations = new Dictionary<string, AnimationData>();
-        public readonly List<string> animationNames = new List<string>();
     }
 
     public class AnimationData

@@ -10,7 +10,6 @@ namespace DragonBones
     [Serializable]
     public class UnityDragonBonesData
     {
-        public string dataName;
         public TextAsset dragonBonesJSON;
     }
 
@@ -20,11 +19,11 @@ namespace DragonBones
 
         readonly Dictionary<string, DragonBonesData> _loaded = new Dictionary<string, DragonBonesData>();
 
-        /// <summary>Parses the data's skeleton JSON and keeps it under its name for BuildArmatureComponent.</summary>
+        /// <summary>Parses the data's skeleton JSON and keeps it under the skeleton's name for BuildArmatureComponent.</summary>
         public DragonBonesData LoadData(UnityDragonBonesData data, bool isUGUI = false)
         {
             var parsed = DragonBonesData.Parse(data.dragonBonesJSON.text);
-            _loaded[string.IsNullOrEmpty(data.dataName) ? parsed.name : data.dataName] = parsed;
+            _loaded[parsed.name] = parsed;
             return parsed;
         }
 
