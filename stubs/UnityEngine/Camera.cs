@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Camera: a camera looking along +z, unrotated, on a
+// Stand-in for the Unity engine's Camera: an orthographic camera looking along +z, unrotated, on a
 // 1920 x 1080 screen. Nothing is drawn; it converts between world, viewport and screen points.
 using System.Collections.Generic;
 
@@ -8,9 +8,7 @@ namespace UnityEngine
 	{
 		static readonly List<Camera> all = new List<Camera>();
 
-		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 
 		public Camera()
 		{
@@ -35,17 +33,11 @@ namespace UnityEngine
 			get { return (float)Screen.width / Screen.height; }
 		}
 
-		// Half the view's height, in world units, at distance d in front of the camera.
-		float HalfHeight(float d)
-		{
-			return orthographic ? orthographicSize : d * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360);
-		}
-
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 c = transform.position;
 			float d = position.z - c.z;
-			float h = HalfHeight(d);
+			float h = orthographicSize;
 			float vx = (position.x - c.x) / (2 * h * aspect) + 0.5f;
 			float vy = (position.y - c.y) / (2 * h) + 0.5f;
 			return new Vector3(vx * Screen.width, vy * Screen.height, d);

@@ -24,23 +24,16 @@ namespace UnityEngine.Purchasing
     public class Product
     {
         public readonly string id;
-        public readonly ProductType type;
 
-        internal Product(string id, ProductType type)
+        internal Product(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
     public class PurchaseEventArgs
     {
-        public readonly Product purchasedProduct;
-
-        internal PurchaseEventArgs(Product product)
-        {
-            purchasedProduct = product;
-        }
+        internal PurchaseEventArgs() { }
     }
 
     public interface IStoreListener
@@ -85,7 +78,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product(id, type));
+            products.Add(new Product(id));
             return this;
         }
     }
@@ -125,14 +118,14 @@ namespace UnityEngine.Purchasing
                 var product = products.Find(p => p.id == productId);
                 if (product == null)
                 {
-                    listener.OnPurchaseFailed(new Product(productId, ProductType.Consumable), PurchaseFailureReason.ProductUnavailable);
+                    listener.OnPurchaseFailed(new Product(productId), PurchaseFailureReason.ProductUnavailable);
                     return;
                 }
                 bool paid = payNext;
                 payNext = false;
                 if (paid)
                 {
-                    listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    listener.ProcessPurchase(new PurchaseEventArgs());
                 }
                 else
                 {

@@ -6,8 +6,6 @@ namespace UnityEngine.UI.Extensions
     public class UIVerticalScroller : MonoBehaviour
     {
         public RectTransform _scrollingPanel;
-        /// <summary>The element focused at start; -1 leaves the first.</summary>
-        public int StartingIndex = -1;
 
         GameObject[] _arrayOfElements = new GameObject[0];
         int _focusedIndex;
@@ -18,14 +16,6 @@ namespace UnityEngine.UI.Extensions
             for (int i = 0; i < _arrayOfElements.Length; i++)
             {
                 _arrayOfElements[i] = _scrollingPanel.GetChild(i).gameObject;
-            }
-        }
-
-        void Start()
-        {
-            if (StartingIndex > -1)
-            {
-                SnapToElement(StartingIndex);
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's EventSystem: the current one is the first enabled; it keeps the selection.
+// Stand-in for the Unity engine's EventSystem: the current one is the first enabled.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -6,8 +6,6 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
-
-		GameObject m_CurrentSelected;
 
 		public static EventSystem current
 		{
@@ -19,14 +17,9 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public GameObject currentSelectedGameObject
-		{
-			get { return m_CurrentSelected; }
-		}
-
+		/// <summary>Nothing reads the selection: nothing is drawn or navigated.</summary>
 		public void SetSelectedGameObject(GameObject selected)
 		{
-			m_CurrentSelected = selected;
 		}
 
 		protected override void OnEnable()

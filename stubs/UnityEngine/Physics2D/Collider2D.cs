@@ -21,7 +21,7 @@ namespace UnityEngine
         {
             if (!InWorld)
                 return 0;
-            return Physics2D.CastBox(WorldBox(), direction, distance, results, this, c => contactFilter.Accepts(c), contactFilter);
+            return Physics2D.CastBox(WorldBox(), direction, distance, results, this, c => contactFilter.Accepts(c));
         }
 
         // The box in world space; a plain Collider2D is a point at the transform.

@@ -43,10 +43,10 @@ namespace UnityEngine
         {
             float hx = Math.Abs(size.x) / 2, hy = Math.Abs(size.y) / 2;
             var box = new PhysicsBox(origin.x - hx, origin.y - hy, origin.x + hx, origin.y + hy);
-            return CastBox(box, direction, distance, results, null, c => contactFilter.Accepts(c), contactFilter);
+            return CastBox(box, direction, distance, results, null, c => contactFilter.Accepts(c));
         }
 
-        internal static int CastBox(PhysicsBox box, Vector2 direction, float distance, RaycastHit2D[] results, Collider2D self, Func<Collider2D, bool> accept, ContactFilter2D? normals = null)
+        internal static int CastBox(PhysicsBox box, Vector2 direction, float distance, RaycastHit2D[] results, Collider2D self, Func<Collider2D, bool> accept)
         {
             Vector2 dir = direction.normalized;
             var hits = new List<RaycastHit2D>();
@@ -68,8 +68,6 @@ namespace UnityEngine
                 if (axis >= 0)
                     hit._point = axis == 0 ? new Vector2(hit._normal.x > 0 ? o.maxX : o.minX, Clamp(at.y, o.minY, o.maxY))
                                            : new Vector2(Clamp(at.x, o.minX, o.maxX), hit._normal.y > 0 ? o.maxY : o.minY);
-                if (normals.HasValue && !normals.Value.AcceptsNormal(hit._normal))
-                    continue;
                 hits.Add(hit);
             }
             hits.Sort((p, q) => p._distance.CompareTo(q._distance));
