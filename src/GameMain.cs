@@ -69,7 +69,6 @@ public class GameMain : MonoBehaviour
 		UIMain.instance.ShowFPS(false);
 
 		SceneManager.sceneLoaded += OnSceneLoaded;
-		InitScene();
 	}
 
 	void OnDestroy()
@@ -127,7 +126,7 @@ public class GameMain : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Back to the menus' background scene; the level's music stops with it when asked.
+	/// Stops the music when asked, on the way back to the menus (the caller loads the scene).
 	/// </summary>
 	public static void LoadBackGroundScene(bool stopMusic)
 	{
