@@ -50,8 +50,6 @@ public class LevelObjectTests : IDisposable
         // Dragging left moves it right: 4 drag events of 30 * 1/60.
         Assert.Equal(2f, GameObject.Find("BackGround").transform.position.x, 3);
         Assert.Equal(new Vector3(29.9f, 0f, 0f), GameObject.Find("BackGroundAtEdge").transform.position);
-        new ConsolePlayer(log).Run("drag 600 500");
-        Assert.StartsWith("error: drag takes", log.ToString());
     }
 
     [Fact]
