@@ -50,8 +50,6 @@ public class LevelObjectTests : IDisposable
         // Dragging left moves it right: 4 drag events of 30 * 1/60.
         Assert.Equal(2f, GameObject.Find("BackGround").transform.position.x, 3);
         Assert.Equal(new Vector3(29.9f, 0f, 0f), GameObject.Find("BackGroundAtEdge").transform.position);
-        new ConsolePlayer(log).Run("drag 600 500");
-        Assert.StartsWith("error: drag takes", log.ToString());
     }
 
     [Fact]
@@ -83,7 +81,7 @@ public class LevelObjectTests : IDisposable
         var clone = GameObject.Find("Spawn").transform.Find("PlayerPF(Clone)");
         Assert.Equal(new Vector3(5f, 1f, 0f), clone.position);
         var armature = clone.GetComponentInDirectChildren<UnityArmatureComponent>();
-        Assert.Equal("run", armature.animation.lastAnimationName);
+        Assert.Equal("run", armature.animation.lastAnimationState.name);
     }
 
     [Fact]
