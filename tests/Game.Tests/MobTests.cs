@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Enemies and traps in the scenes of Data/Scenes (A0-1 mobs, A0-2 molten tree, MobGenerator, Lasers),
-// loaded through LevelManager with the player in them; their armatures come from Data/MobsRes.
+// loaded through LevelManager with the player in them; their armatures come from Data/Scenes/Mobs.
 public class MobTests
 {
     readonly ConsolePlayer player;
