@@ -5,7 +5,7 @@ using Jalderio;
 using UnityEngine;
 using Xunit;
 
-// Enemies and traps in the scenes of Data/Scenes (A0-1 mobs, A0-2 molten tree, MobGenerator, Lasers),
+// Enemies and traps in the scenes of Data/Scenes (A0-1 mobs, A0-2 molten tree, A1-2challenge generator, A2-1challenge lasers),
 // loaded through LevelManager with the player in them; their armatures come from Data/Scenes/Mobs.
 public class MobTests
 {
@@ -90,7 +90,7 @@ public class MobTests
     [Fact]
     public void GeneratorReleasesMobsUpToItsMaximumAndRefillsAsTheTrapKillsThem()
     {
-        Load("MobGenerator");
+        Load("A1-2challenge");
         var generator = Find<MobGenerator>("Generator");
         var seen = new HashSet<Mob>();
         int most = 0, firstFrame = -1;
@@ -147,7 +147,7 @@ public class MobTests
     [Fact]
     public void LaserBeamEndsAtThePlayerRunsFullLengthWhenHeLeavesAndHidesWhenOff()
     {
-        Load("Lasers");
+        Load("A2-1challenge");
         var gun = Find<LaserBeanGun>("LaserGun");
         Transform line = gun.lineRender.transform, end = gun.endPoint.transform;
         Run("step 5");
