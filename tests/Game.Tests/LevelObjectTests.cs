@@ -4,23 +4,19 @@ using DragonBones;
 using UnityEngine;
 using Xunit;
 
-// The small level objects, placed by Data/Scenes/Objects.scene; the prefab and skeleton they load
-// come from Data/ObjectsRes.
+// The menus' background scene, Data/Scenes/BackGround.scene; the debug scripts' own scene and the
+// prefab and skeleton they load are in Data/ObjectsRes.
 public class LevelObjectTests : IDisposable
 {
-    readonly string resources = Engine.ResourcesFolder;
-
-    static void Boot()
+    static void Boot(string scene = "BackGround", string folder = "Scenes")
     {
         Engine.Reset();
-        Engine.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "ObjectsRes");
-        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
-        Engine.Boot("Objects", () => { });
+        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", folder);
+        Engine.Boot(scene, () => { });
     }
 
     public void Dispose()
     {
-        Engine.ResourcesFolder = resources;
         Engine.ScenesFolder = null;
         Engine.Reset();
     }
@@ -78,7 +74,7 @@ public class LevelObjectTests : IDisposable
     [Fact]
     public void LoadedPrefabIsPlacedAndRuns()
     {
-        Boot();
+        Boot("Objects", "ObjectsRes");
         Engine.Step(1);
         var clone = GameObject.Find("Spawn").transform.Find("PlayerPF(Clone)");
         Assert.Equal(new Vector3(5f, 1f, 0f), clone.position);
@@ -89,7 +85,7 @@ public class LevelObjectTests : IDisposable
     [Fact]
     public void WalkerMovesLeftAndLogsItsFrameEvents()
     {
-        Boot();
+        Boot("Objects", "ObjectsRes");
         var console = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
