@@ -155,21 +155,17 @@ public class FirelordTests
     }
 
     [Fact]
-    public void GroundTileSlidesBackToItsPlaceAfterItsDelay()
+    public void FistSlamSinksTheGroundTileUnderItWhichSlidesBackAfterItsDelay()
     {
-        Enter("A2-1");
-        var tile = GameObject.Find("Tile_0").GetComponent<A2GroundMover>();
+        Enter("A2-Boss");
+        var tile = GameObject.Find("Tile_1").GetComponent<A2GroundMover>();
         Assert.Same(GameObject.Find("Tiles").GetComponent<A2GroundMoverManager>(), tile.manager);
-        tile.transform.position = new Vector3(14, -3, 0);
-        tile.StartMoveBack();
-        Run("step 25");
-        Assert.Equal(-3f, tile.transform.position.y);
-        Run("step 95");
-        Assert.Equal(new Vector3(14, -0.5f, 0), tile.transform.position);
-        tile.transform.position = new Vector3(14, -3, 0);
-        tile.StartMoveBack();
-        tile.StopMoveBack();
+        Run("axis Horizontal 1;step 120;press Jump;step 6;release Jump;step 40;axis Horizontal 0;step 120");  // on the tiles as the fist traces
+        Run("axis Horizontal -1;step 40;axis Horizontal 0;step 20");                                        // off them before it falls
+        Assert.Equal(-0.5f, tile.transform.position.y, 2);                      // pushed down into the magma by the fist
         Run("step 120");
-        Assert.Equal(-3f, tile.transform.position.y);
+        Assert.Equal(-0.5f, tile.transform.position.y, 2);                      // 2 s under the fist, then its 0.5 s delay
+        Run("step 70");
+        Assert.Equal(new Vector3(17, 0.5f, 0), tile.transform.position);
     }
 }
