@@ -36,12 +36,13 @@ public class LevelObjectTests : IDisposable
     }
 
     [Fact]
-    public void BackGroundMovesAgainstAMouseDragAndStaysInsideItsEdges()
+    public void BackGroundBehindTheMainMenuMovesAgainstAMouseDragAndStaysInsideItsEdges()
     {
-        Boot();
         var log = new StringWriter();
-        new ConsolePlayer(log).Run("drag 800 500 600 500 4");
-        Engine.Step(6);
+        var player = GameStart.Returning(log);
+        Engine.ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Scenes");
+        LevelStart.Run(player, "click Btn_Enter;step 60;drag 800 500 600 500 4;step 6");
+        Assert.Equal("BackGround", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal("", log.ToString());
         // Dragging left moves it right: 4 drag events of 30 * 1/60.
         Assert.Equal(2f, GameObject.Find("BackGround").transform.position.x, 3);
