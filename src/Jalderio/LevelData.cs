@@ -34,9 +34,10 @@ public class LevelData {
     }
 
     public void UnPickKey(int index) {
-        // Clears bit index in pickedKeysMask when it is set and sets it when it is clear;
-        // currentKeysMask is left as it is.
-        this.pickedKeysMask    ^= (1 << index);
+        if(this.IsKeyPicked(index)) {
+            this.pickedKeysMask--;
+        }
+        this.currentKeysMask    &= ~(1 << index);
     }
 
     public int PickedKeyCount {

@@ -234,6 +234,7 @@ namespace Jalderio
             {
                 rb2d.isKinematic = true;
                 cld2d.isTrigger = true;
+                _playerPush = false;
                 SetVelocity(Vector2.zero);
             }
         }

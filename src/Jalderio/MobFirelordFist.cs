@@ -113,7 +113,7 @@ namespace Jalderio
                                    
                                     view.SetVisible( false );
                                     transform.position = startPos;
-                                    view.transform.rotation = new Quaternion(0,0,0,0);
+                                    view.transform.rotation = Quaternion.identity;
                                 
                                 }
                             }

@@ -145,10 +145,10 @@ namespace Jalderio
                         player.IsFireSkill() ||
                         player.IsUseSkill())
                     {
-                        // When the switch is off, a new kindling is loaded from Resources and
-                        // placed at the player's pet ball. When it is on, the socket's kindling
+                        // When the socket is empty, a new kindling is loaded from Resources and
+                        // placed at the player's pet ball. When it holds one, the socket's kindling
                         // goes to the player and the player's newest item is destroyed.
-                        if (!IsSwitchOn())
+                        if (kindling == null)
                         {
                             FirePillarKindling kin = null;
                             //直接生成，或者从玩家身上获取个新火条。

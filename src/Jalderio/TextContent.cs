@@ -200,7 +200,7 @@ namespace Jalderio
             if (textContent.color.a == 0 && !IsClose())
             {
                 book.sprite = bookSprite[bookIndex * 2];
-                PlayBookOpen();
+                PlayBookClose();
             }
         }
 

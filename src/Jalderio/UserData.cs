@@ -44,7 +44,7 @@ namespace Jalderio
     	public Dictionary<int, PlayerSkinData> unlockedSkinDic;
 		//******************************ADS
 		public bool guideOnly = true;
-    	public int recordDay = System.DateTime.Now.Day;
+    	public int recordDay = (int)(System.DateTime.Now.Ticks / TimeSpan.TicksPerDay);
 
 		public bool firstGame = true;
 
@@ -90,10 +90,10 @@ namespace Jalderio
 
     		UnlockAllLevel();
     		UnlockAllSkill();
-    		SaveAsync();
 
     		infiniteEnergy = true;
     		infiniteLife = true;
+    		SaveAsync();
     	}
 
     	public void Gold()
@@ -140,7 +140,7 @@ namespace Jalderio
     		{
     			if(worldIndex == infos[i].worldIndex && infos[i].isChallenge)
     			{
-    				levelTotalCompleteTime[worldIndex] += levelDatas[i].completeTime;
+    				levelTotalCompleteTime[worldIndex] += GetLevelData(infos[i].id).completeTime;
     			}
     		}
     	}
@@ -184,7 +184,9 @@ namespace Jalderio
     		{
     			levelDatas[i].complete = 1;
     			levelDatas[i].unlock = true;
-    			levelCompleteCount[GameResInfo.instance.levelInfos[i].worldIndex] = GameResInfo.instance.levelCounts[GameResInfo.instance.levelInfos[i].worldIndex];
+    			var info = GameResInfo.instance.GetLevelInfo(levelDatas[i].id);
+    			if(info != null)
+    				levelCompleteCount[info.worldIndex] = GameResInfo.instance.levelCounts[info.worldIndex];
     		}
     	}
 
@@ -193,9 +195,9 @@ namespace Jalderio
     	/// </summary>
     	public void UnlockAllSkin()
     	{
-    		for(int i=unlockedSkin.Count;i<GameResInfo.instance.playerSkinData.Count;i++)
+    		for(int i=0;i<GameResInfo.instance.playerSkinData.Count;i++)
     		{
-    			unlockedSkin.Add(i);
+    			UnlockPlayerSkin(i);
     		}
     	}
 
@@ -204,9 +206,10 @@ namespace Jalderio
     	/// </summary>
     	public void UnlockAllSkill()
     	{
-    		for(int i=unlockedSkill.Count;i<GameResInfo.instance.playerSkillInfo.Count;i++)
+    		for(int i=0;i<GameResInfo.instance.playerSkillInfo.Count;i++)
     		{
-    			unlockedSkill.Add(i);
+    			if(!unlockedSkill.Contains(i))
+    				unlockedSkill.Add(i);
     		}
     	}
 
@@ -249,7 +252,7 @@ namespace Jalderio
 		}
 		public void CheckADSIndexAutoReward ()
 		{
-			var current = System.DateTime.Now.Day;
+			var current = (int)(System.DateTime.Now.Ticks / TimeSpan.TicksPerDay);
 			Debug.Log ("GetCurrentDay:" + current);
 			if (recordDay != current)
 			{
@@ -305,6 +308,8 @@ namespace Jalderio
     		catch
     		{
     			Debug.Log(string.Format("{0}: Error occur while loading UserData", typeof(UserData)));
+    			// The unreadable save is kept beside the new one, so its progress is not written over.
+    			System.IO.File.Copy(GetSavePath(userID), GetSavePath(userID) + ".bak", true);
     		}
 
     		if(userData == null)

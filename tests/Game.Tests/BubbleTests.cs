@@ -88,6 +88,17 @@ public class BubbleTests
     }
 
     [Fact]
+    public void PushedBubbleHoldsStillOnceItTakesAPassenger()
+    {
+        Enter("A1-2");
+        var pushed = Find<MagicBubble>("Bubble_Push");
+        WalkRightTo(8.5f);
+        Hero.passenger.CaptureBubble(pushed);            // as the passenger's trigger does
+        Run("step 2");
+        Assert.Equal(Vector2.zero, pushed.GetComponent<Rigidbody2D>().velocity);
+    }
+
+    [Fact]
     public void ShooterBubblesRiseAndBurstOnTheTrapAbove()
     {
         Enter("A1-2");

@@ -165,6 +165,19 @@ public class FirelordTests
     }
 
     [Fact]
+    public void KindlingSkillPutsANewKindlingInTheLitPillarsEmptySocket()
+    {
+        Enter("A2-1");
+        UserData.instance.unlockedSkill.AddRange(new[] { 2, 3 });             // the kindling skill
+        var pillar = GameObject.Find("Pillar").GetComponent<FirePillarSwitch>();
+        pillar.fireChecker.touchFire = true;                                    // as a fire on its Fire checker
+        Run("step 2");
+        Assert.True(pillar.onFire && pillar.kindling == null);
+        Run("axis Horizontal 1;step 40;axis Horizontal 0;step 20;axis Vertical 1;step 2;axis Vertical 0;step 2");
+        Assert.NotNull(pillar.kindling);
+    }
+
+    [Fact]
     public void FistSlamSinksTheGroundTileUnderItWhichSlidesBackAfterItsDelay()
     {
         Enter("A2-Boss");

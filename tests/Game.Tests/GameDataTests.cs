@@ -19,6 +19,7 @@ public class GameDataTests
         PoolingTask.WaitAll();
         Assert.Equal(200f, UserData.instance.gold);
         Assert.Equal(200f, UserData.Load().gold);
+        Assert.Equal("{\"gold\": 5, \"levelDatas\": [", File.ReadAllText(save + ".bak"));   // kept, not written over
     }
 
     [Fact]

@@ -121,6 +121,21 @@ public class LevelTests
     }
 
     [Fact]
+    public void ReplayedClearWithoutAdsShowsItsOwnTime()
+    {
+        const string clear = "axis Horizontal 1;step 38;axis Horizontal 0;step 40;axis Vertical 1;step 50;axis Vertical -1;step 80;axis Vertical 0;axis Horizontal 1;step 70;press Jump;step 150;release Jump;axis Horizontal -1;step 90;step 120;axis Horizontal 0";
+        Enter("A1-1");
+        var menu = Jalderio.UI.UIGamePlayMenu.instance;
+        menu._HaveAds = false;
+        Run(clear + ";step 100");                        // the count-up ends and keeps its time
+        string first = menu.lcCompleteTxt.text;
+        Run("click CompletePanel/Btn_Replay");
+        LevelStart.WaitForLevel(player, "A1-1");
+        Run("step 300;" + clear + ";step 100");
+        Assert.NotEqual(first, menu.lcCompleteTxt.text);
+    }
+
+    [Fact]
     public void BossLevelGateOpensOnlyByCallAndItsClearUnlocksTheSkill()
     {
         string scenes = Path.Combine(Engine.DataFolder, "Scenes");

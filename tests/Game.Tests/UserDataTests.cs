@@ -34,6 +34,7 @@ public class UserDataRuleTests
     {
         GameDataStart.Boot();
         var user = UserData.instance;
+        user.GetLevelData("A0-2");                       // a level the infos no longer hold
         user.UnlockAllLevel();
         Assert.All(user.levelDatas, d => Assert.True(d.unlock && d.IsComplete()));
         Assert.Equal(GameResInfo.instance.levelCounts, user.levelCompleteCount);
@@ -55,6 +56,15 @@ public class UserDataRuleTests
         user.UpdatePickedBossKey();
         Assert.Equal(3, user.PickedBossKeyCount(1));
         Assert.Equal(0, user.PickedBossKeyCount(2));
+
+        var data = new LevelData();
+        var three = new LevelInfo { bossKeyCount = 3 };
+        data.PickKey(0, three);
+        data.PickKey(2, three);
+        data.UnPickKey(0);
+        Assert.Equal(1, data.PickedKeyCount);
+        Assert.False(data.IsKeyPicked(0));
+        Assert.True(data.IsKeyPicked(2));
     }
 
     [Fact]
@@ -66,6 +76,7 @@ public class UserDataRuleTests
         user.GetLevelData("A1-1challenge").completeTime = 100;
         user.GetLevelData("A1-2challenge").completeTime = 25.5f;
         user.GetLevelData("A2-1challenge").completeTime = 7;
+        user.levelDatas.Reverse();                       // a save in another order
         user.SetTotalTime(1);
         Assert.Equal(125.5f, user.GetTotalTime(1));
         Assert.Equal("2'5\"", user.ConversionTime(user.GetTotalTime(1)));

@@ -57,6 +57,8 @@ public class WorldTests
 		string screen = Run("screen");
 		Assert.Contains("Gold [Text] \"350\"", screen);
 		Assert.Contains("Energy [Text] \"5/8\"", screen);
+		UserData.instance.lastEnergyRewardSec -= UserData.ENERGY_AutoRewardSec;   // five minutes on
+		Assert.Contains("Energy [Text] \"6/8\"", Run("step", "screen"));
 
 		screen = Run("click Btn_Back", "step 30", "screen");
 		Assert.DoesNotContain("Gold", screen);

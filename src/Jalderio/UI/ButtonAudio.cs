@@ -9,7 +9,7 @@ namespace Jalderio.UI
 {
     public class ButtonAudio : GameBasic.UI.ButtonEventHandler
     {
-        AudioManager.UIAudio uiAudio;
+        public AudioManager.UIAudio uiAudio;
         /// <summary>
         /// The first ButtonAudio started becomes the shared instance. PlayBtnAudio always plays
         /// that instance's sound, not the caller's.

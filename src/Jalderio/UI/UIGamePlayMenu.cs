@@ -381,8 +381,8 @@ namespace Jalderio.UI
                 if (_HaveAds)
                 {
                     lcAdvBtn.gameObject.SetActive(_HaveAds);
-                    _CurrentCompleteTime = 0;
                 }
+                _CurrentCompleteTime = 0;
             }
             else
             {

@@ -86,8 +86,8 @@ namespace Jalderio.UI
                 //顯示Boss Key
                 int gotBK = 0;
                 int numBK = 0;
-                // This shows the raw pickedKeysMask number beside bossKeyCount, so a mask of 5
-                // with three keys reads "5/3" and not "2/3".
+                // pickedKeysMask holds the count of picked keys (see LevelData), shown beside
+                // bossKeyCount: two of three keys read "2/3".
                 gotBK = level.data.pickedKeysMask;
                 numBK = level.info.bossKeyCount;
                 valueBK = string.Format("{0}/{1}" , gotBK, numBK);

@@ -31,7 +31,7 @@ namespace Jalderio.UI
 		
 		/// <summary>
 		/// The first instance becomes the persistent singleton and creates the main canvas. Later
-		/// instances skip this.
+		/// instances destroy themselves.
 		/// </summary>
 		void Awake() 
 		{
@@ -41,6 +41,8 @@ namespace Jalderio.UI
 				
 				this.mainCanvas	= Instantiate(Resources.Load<UIMainCanvas>(PF_MAIN_CANVAS), transform);
 				this.mainCanvas.name = PF_MAIN_CANVAS;
+			} else {
+				Destroy (gameObject);
 			}
 		}
 		

@@ -99,10 +99,11 @@ namespace Jalderio.UI
         protected override void Update()
         {
             base.Update();
-		    // Gold refreshes every frame, but the energy text changes only in OnEnable.
+		    // Gold and energy refresh every frame.
 		    gold.text = UserData.instance.gold.ToString();
 
             UserData.instance.CheckEnergyAutoReward();
+            energy.text = UserData.instance.infiniteEnergy ? "∞" : String.Format("{0}/{1}", UserData.instance.energy.ToString(), UserData.instance.maxEnergy.ToString());
         }
 
         private void OnEnable()
