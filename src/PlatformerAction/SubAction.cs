@@ -229,9 +229,9 @@ namespace PlatformerAction
             {
                 return;
             }
-            direction.x = move.x > 0 ? 1 : -1;
-            // A zero component maps to -1; it is harmless only because that axis then decelerates.
-            direction.y = move.y > 0 ? 1 : -1;
+            // A zero component keeps its previous direction, so that axis decelerates the same way.
+            direction.x = move.x > 0 ? 1 : move.x < 0 ? -1 : direction.x;
+            direction.y = move.y > 0 ? 1 : move.y < 0 ? -1 : direction.y;
         }
 
         // 设置速度,用最大速度,加速时间,减速时间设置
@@ -471,8 +471,8 @@ namespace PlatformerAction
             {
                 move = trigger();
             }
-            // Zero input gives -1, which matters only for decelerating speed.
-            speedDir = move > 0 ? 1 : -1;
+            // Zero input keeps the previous direction, so decelerating speed continues the same way.
+            speedDir = move > 0 ? 1 : move < 0 ? -1 : speedDir;
             speed.aclering = move != 0;
             speed.Update();
             float v = speed.value * speedDir;

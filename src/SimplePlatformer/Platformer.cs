@@ -8,7 +8,7 @@ namespace SimplePlatformer
 {
     /// <summary>
     /// Drives the body by writing rb2d.velocity every frame from summed parts (move, inertia, jump
-    /// or curve jump, fall, hit-back, platform), so Unity gravity is never used.
+    /// or curve jump, fall, hit-back, platform, external moves), so Unity gravity is never used.
     /// </summary>
     public class Platformer : MonoBehaviour
     {
@@ -133,15 +133,16 @@ namespace SimplePlatformer
             else
             {
                 // 动力学模式
+                float jumpSpeed = jump.speed;
                 if (jumpOff)
                 {// 跳跃开始,让平台也带动跳跃增加一点力量 201904021748
                     // Adds the platform's vertical speed only on the take-off frame, e.g. speed 13
-                    // on a platform rising at 2 gives 15. The sum is written back, so it persists
-                    // into later jumps.
+                    // on a platform rising at 2 gives 15; the set speed is restored after this jump.
                     jump.speed += pSpeed.y;
                 }
                 jump.Update();
                 fall.Update();
+                jump.speed = jumpSpeed;
                 yspeed = jump.Value + fall.Value;
             }
             // 平台加速度分解到 移动和惯性中
@@ -174,7 +175,7 @@ namespace SimplePlatformer
                 hitbackStunTimer.Update();
                 xspeed = Vector2.zero;
             }
-            rb2d.velocity = xspeed + hitbackSpeed + yspeed + pSpeed;
+            rb2d.velocity = xspeed + hitbackSpeed + yspeed + pSpeed + UpdateExternalMove();
         }
         // 外部速度 like 炮
         private Vector2 UpdateExternalMove()

@@ -48,6 +48,41 @@ public class ContactTests
     }
 
     [Fact]
+    public void JumpOffARisingLiftLeavesTheSetJumpSpeed()
+    {
+        Boot();
+        var lift = Box<Rigidbody2D>("Lift", 0, 0, 4, 0.5f, "Ground", "Platform");
+        lift.bodyType = RigidbodyType2D.Kinematic;
+        var body = new GameObject("Hero") { layer = LayerMask.NameToLayer("Player") };
+        body.transform.position = new Vector3(0, 1, 0);
+        body.AddComponent<Rigidbody2D>();
+        body.AddComponent<BoxCollider2D>();
+        var platformer = body.AddComponent<Platformer>();
+        Engine.Step(30);
+        lift.velocity = new Vector2(0, 2);
+        Engine.Step(2);
+        platformer.Jump();
+        Engine.Step(1);
+        Assert.True(body.GetComponent<Rigidbody2D>().velocity.y > 13f);
+        Assert.Equal(13f, platformer.jump.speed);   // the lift's 2 was for that jump only
+    }
+
+    [Fact]
+    public void AddedMoveIsPartOfThePlatformersVelocity()
+    {
+        Boot();
+        var body = new GameObject("Hero") { layer = LayerMask.NameToLayer("Player") };
+        body.AddComponent<Rigidbody2D>();
+        body.AddComponent<BoxCollider2D>();
+        var platformer = body.AddComponent<Platformer>();
+        var push = new PlatformerAction.Move { trigger = () => new Vector2(1f, 0f) };
+        push.xSpeed.Set(4f, 4f, 0f, 0f);
+        platformer.AddMove(push);
+        Engine.Step(1);
+        Assert.Equal(4f, body.GetComponent<Rigidbody2D>().velocity.x, 3);
+    }
+
+    [Fact]
     public void OneWayPlatformIsGroundOnlyFromAboveAndNeverAWall()
     {
         Boot();

@@ -1,3 +1,4 @@
+using System.Reflection;
 using GameBasic;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,31 @@ public class MotionTests
         Assert.Equal(5f, speed.value, 3);
         for (int i = 0; i < 60; i++) speed.Update();
         Assert.Equal(0f, speed.value);
+    }
+
+    static Vector2 Velocity(PlatformerAction.PlatformerVelocity part) =>
+        (Vector2)typeof(PlatformerAction.PlatformerVelocity)
+            .GetField("velocity", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(part);
+
+    [Fact]
+    public void ReleasedMoveAxisDeceleratesTheWayItWasGoing()
+    {
+        Engine.Reset();
+        float input = 1f;
+        var line = new PlatformerAction.PlatformerMove { trigger = () => input };
+        line.speed.Set(4f, 0.1f, 1f);
+        Vector2 stick = new Vector2(1f, 1f);
+        var move = new PlatformerAction.Move { trigger = () => stick };
+        move.SetSpeed(5f, 0.05f, 0.5f);
+        for (int i = 0; i < 10; i++) { line.Update(); move.Update(); }
+        input = 0f;                                      // right released
+        stick = new Vector2(1f, 0f);                     // up-right to right
+        line.Update(); move.Update();
+        Assert.True(Velocity(line).x > 0f);
+        Assert.True(Velocity(move).y > 0f);
+        stick = Vector2.up;                              // then to up
+        move.Update();
+        Assert.True(Velocity(move).x > 0f);
     }
 
     [Fact]
