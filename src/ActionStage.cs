@@ -134,13 +134,13 @@ public class ActionStage
     /// <param name="time"></param>
     public void SetStage(float time)
     {
-        // A time outside 0..Duration leaves stage unchanged. The loop takes the first index whose
-        // raw position is below time.
+        // A time outside 0..Duration leaves stage unchanged. The loop takes the last stage whose
+        // scaled start is below time, as Update does.
         if (time >= 0 && time <= Duration)
         {
-            for (int i = 0; i < animPosition.Length; i++)
+            for (int i = animPosition.Length - 1; i >= 0; i--)
             {
-                if (time > animPosition[i])
+                if (time > GetStageStartPosition(i))
                 {
                     stage = (StageName)i;
                     break;

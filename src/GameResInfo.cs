@@ -343,7 +343,7 @@ public class GameResInfo
             // have at most two digits.
             if(arr[1].Length > 2)
             {
-                arr[1] = arr[1].Substring(0, arr[1][1] == 'c' ? 1 : 2);
+                arr[1] = arr[1].Substring(0, char.IsDigit(arr[1][1]) ? 2 : 1);
                 levelId[2] = 1;
             }
             levelId[1] = int.Parse(arr[1]);

@@ -37,10 +37,10 @@ namespace GameBasic
 		public void Set (Transform transform)
 		{
 
-			this.transform = transform;
-			// A null transform keeps the functions from before, so the old values are still
-			// returned.
+			// A null transform keeps the transform and functions from before, so the old values
+			// are still returned.
 			if (transform != null) {
+				this.transform = transform;
 				fPosition = GetTransformPos;
 				fRotation = GetTransformRotate;
 				fSize = GetTransformScale;

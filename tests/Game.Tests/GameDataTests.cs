@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using GameBasic;
 using GameBasic.IO;
@@ -39,6 +40,7 @@ public class GameDataTests
         Assert.Equal(new[] { 1, -1, -1 }, GameResInfo.ParseSceneName("A1-Boss"));
         Assert.Equal(new[] { 1, 2, 1 }, GameResInfo.ParseSceneName("A1-2challenge"));
         Assert.Equal(new[] { 2, 12, 1 }, GameResInfo.ParseSceneName("A2-12challenge"));
+        Assert.Equal(new[] { 1, 2, 1 }, GameResInfo.ParseSceneName("A1-2reward"));
         Assert.Throws<IndexOutOfRangeException>(() => GameResInfo.ParseSceneName("A2"));
     }
 
@@ -60,6 +62,21 @@ public class GameDataTests
         Assert.Equal("魔法泡泡", res.playerSkillInfoDic[2].localization.name);
         Assert.Equal(18f, res.productDataDic[2].localization.money);
         Assert.Equal("漂浮 1 挑战", res.levelInfoDic["A1-1challenge"].localization.name);
+    }
+
+    [Fact]
+    public void CsvFractionsReadTheSameWhereTheCultureWritesACommaDecimal()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(2.5f, new CvsData("id,name,money\r\n3,Kindling,2.5\r\n").Parse<PlayerSkinDataTxt>().datas[0].money);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -76,6 +76,29 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void MenuShownAgainDuringItsFadeOutStaysShown()
+	{
+		Boot();
+		foreach (Menu m in manager.menuPrefabs)
+			m.openEffect.enabled = m.closeEffect.enabled = true;
+		Menu a = manager.Open(0);
+		Engine.Step(30);
+		a.SetVisible(false);
+		Engine.Step(3);      // inside the 0.15 s fade-out
+		a.SetVisible(true);
+		Engine.Step(30);
+		Assert.True(a.gameObject.activeSelf);
+		Assert.Equal(1f, a.canvasGroup.alpha);
+
+		manager.Open("B");   // A fades out under B
+		Engine.Step(3);
+		manager.CloseTopMenu();
+		Engine.Step(30);
+		Assert.True(a.gameObject.activeSelf);
+		Assert.Equal(1f, a.canvasGroup.alpha);
+	}
+
+	[Fact]
 	public void OpenNextFollowsTheTopMenusPrefabAndCloseAllEmpties()
 	{
 		Boot();

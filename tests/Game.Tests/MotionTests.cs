@@ -83,4 +83,16 @@ public class MotionTests
         active = false;
         Assert.Equal(Vector2.zero, trace.Difference2());
     }
+
+    [Fact]
+    public void FTransformSetToNullKeepsReadingTheTransformBefore()
+    {
+        Engine.Reset();
+        var t = new GameObject("T").transform;
+        var f = new FTransform(t);
+        f.Set((Transform)null);
+        t.position = new Vector3(3f, 4f, 0f);
+        Assert.Equal(new Vector3(3f, 4f, 0f), f.position);
+        Assert.Equal(Vector3.one, f.size);
+    }
 }

@@ -124,4 +124,17 @@ public class TimingTests
         Engine.Step(60);
         Assert.Equal(new[] { "start", "charge", "cast", "active", "post", "recover", "end" }, events);
     }
+
+    [Fact]
+    public void ActionStageSetStageFindsTheStageHoldingTheTime()
+    {
+        var stage = new ActionStage();
+        stage.animPosition = new[] { 0f, 0.1f, 0.2f, 0.3f, 0.4f };
+        stage.SetAll(0.1f, 0.1f, 0.1f, 0.1f, 0.1f);
+        stage.SetStage(0.25f);
+        Assert.Equal(ActionStage.StageName.Active, stage.stage);
+        stage.Duration = 1f; // timeScale 2: Active runs from 0.4 s to 0.6 s
+        stage.SetStage(0.5f);
+        Assert.Equal(ActionStage.StageName.Active, stage.stage);
+    }
 }

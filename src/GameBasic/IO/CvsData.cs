@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -71,8 +72,8 @@ namespace GameBasic.IO
 				float value = 0;
 				// Cells that parse as numbers are written unquoted; all other cells are written as
 				// quoted strings with no escaping.
-				if (Single.TryParse (cell, out value)) {
-					sb.Append (value);
+				if (Single.TryParse (cell, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value)) {
+					sb.Append (value.ToString (CultureInfo.InvariantCulture));
 				} else {
 					sb.Append ("\"").Append (cell).Append ("\"");
 				}

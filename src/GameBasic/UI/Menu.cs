@@ -65,6 +65,7 @@ namespace GameBasic.UI
 		{
 			if (visible) 
 			{
+				closeEffect.Stop ();
 				if (openEffect.enabled) {
 					gameObject.SetActive (visible);
 					openEffect.Start ();
@@ -101,6 +102,7 @@ namespace GameBasic.UI
 
 		internal void DoOpen()
 		{
+			closeEffect.Stop ();
 			if (openEffect.enabled) {
 				gameObject.SetActive (true);
 				openEffect.Start ();
@@ -179,8 +181,8 @@ namespace GameBasic.UI
 
 		public void Start()
 		{
-			// The color effect is created once and reused, so changing type or duration afterwards
-			// has no effect.
+			// The color effect is created once and reused until Stop, so changing type or duration
+			// in between has no effect.
 			if (colorEffect == null)
 			{
 				if (type == Type.FadeIn)
@@ -208,6 +210,12 @@ namespace GameBasic.UI
 				if (target.canvasGroup != null)
 					target.canvasGroup.alpha = colorEffect.current.a;
 			}
+		}
+
+		public void Stop()
+		{
+			// A fade-out stopped by showing the menu again must not resume and hide it.
+			colorEffect = null;
 		}
 
 		public bool IsRunning()

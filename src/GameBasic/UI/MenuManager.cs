@@ -149,7 +149,7 @@ namespace GameBasic.UI
 				Menu under = menus [i];
 				if (under == null)
 					continue;
-				if (!under.gameObject.activeSelf)
+				if (!under.gameObject.activeSelf || under.closeEffect.IsRunning ())
 					under.SetVisible (true);
 				if (!under.isPopUp && under.disableMenusUnderneath)
 					break;
