@@ -370,9 +370,7 @@ namespace SimplePlatformer
             }
             grabbing = false;// 跳时不抓
             Vector2 currSpeed = GetVelocity();
-            // A tiny positive y keeps IsFalling false on the jump frame, since it requires y below
-            // 0.02... wait y 0.0001 is below 0.02; it still zeroes any downward speed before the
-            // jump applies.
+            // A tiny positive y zeroes any downward speed before the jump applies.
             currSpeed.y = 0.0001f;// activate
             rb2d.velocity = currSpeed;
         }
