@@ -1,7 +1,7 @@
 namespace DragonBones
 {
     /// <summary>
-    /// - Specifies all properties of the animation.
+    /// - Animation fade out mode.
     /// </summary>
     /// <version>DragonBones 4.5</version>
     /// <language>en_US</language>

@@ -21,9 +21,6 @@ namespace DragonBones
         /// <version>DragonBones 4.5</version>
         /// <language>en_US</language>
         MovieClip = 1,
-        /// <summary>
-        /// Stage has no description in the library; only its value is defined.
-        /// </summary>
         Stage = 2,
     }
 }
