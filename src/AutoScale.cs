@@ -26,15 +26,15 @@ public class AutoScale : MonoBehaviour
             radio = baseRadio / currentRadio;
         }
 
-        CanvasScaler rectTransform = GetComponent<CanvasScaler>();
+        CanvasScaler canvasScaler = GetComponent<CanvasScaler>();
 
         if (radio == 0)
         {
-            rectTransform.matchWidthOrHeight = 1;
+            canvasScaler.matchWidthOrHeight = 1;
         }
         else
         {
-            rectTransform.matchWidthOrHeight = 0;
+            canvasScaler.matchWidthOrHeight = 0;
         }
 
     }
