@@ -149,10 +149,10 @@ public class GameResInfo
 
 	public Jalderio.LevelInfo GetLevelInfo(string levelName)
     {
-		Jalderio.LevelInfo i = null;
+		Jalderio.LevelInfo levelInfo = null;
         // Returns null when no level has this name.
-        levelInfoDic.TryGetValue(levelName, out i);
-        return i;
+        levelInfoDic.TryGetValue(levelName, out levelInfo);
+        return levelInfo;
     }
 
 	public Jalderio.LevelInfo GetLevelInfo(int worldIndex, int levelIndex)
