@@ -367,7 +367,6 @@ public class GameResInfo
 		string PRT = "Português",string TUR = "Türkçe",string FRA = "Français",
 		string HK = "繁體中文")
 	{
-		string Result = string.Empty;
         //修改text字体
 		if(text != null)
 		{
@@ -386,8 +385,7 @@ public class GameResInfo
 			}
 		}
 
-		Result = TextLanguage( CN , EN , JP , GER , RUS , ITA , ARB , ESP , KOR , PRT , TUR , FRA , HK );
-		return Result;
+		return TextLanguage( CN , EN , JP , GER , RUS , ITA , ARB , ESP , KOR , PRT , TUR , FRA , HK );
 	
 	}
 	
