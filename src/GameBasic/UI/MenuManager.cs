@@ -100,7 +100,7 @@ namespace GameBasic.UI
 
 		T Push<T>(T prefab, bool popUp, bool blocking) where T : Menu
 		{
-			Transform parent = container != null ? (Transform)container : transform;
+			Transform parent = container != null ? container : transform;
 			UIEmptyPanel panel = null;
 			if (blocking)
 			{
