@@ -144,7 +144,7 @@ namespace GameBasic.Effect
 
 		public static ColorEffect CreateFadeOut (float duration)
 		{
-			return CreateFadeOut (new Color (1, 1, 1, 1), duration);
+			return CreateFadeOut (Color.white, duration);
 		}
 
 		public static ColorEffect CreateFadeOut (Color startColor, float duration)
