@@ -41,7 +41,7 @@ public class BulletMaster : MonoBehaviour {
     }
     
     public void ActiveBulletHitPoints(bool act) {
-        hitPoints.ForEach(bt => bt.gameObject.SetActive(act));
+        hitPoints.ForEach(hp => hp.gameObject.SetActive(act));
     }
     
     public void ActiveBullet(bool act) {
