@@ -23,8 +23,8 @@ public class DBEventTest : MonoBehaviour
 		
 	}
 
-	private void AnimEvent(string type, EventObject eb)
+	private void AnimEvent(string type, EventObject eventObject)
 	{
-		Debug.Log(eb.name);
+		Debug.Log(eventObject.name);
 	}
 }
