@@ -48,7 +48,7 @@ namespace Jalderio.UI
         void Start()
         {
             InitItem();
-            backEventHandler = new System.Action<Menu>(OnBackHandle);
+            backEventHandler = OnBackHandle;
         }
         public void FindPfShopSelectitem()
         {

@@ -39,7 +39,7 @@ namespace Jalderio.UI
                                                             "Capacità", "المهارات", "Pericia",
                                                             "기능", "Habilidades", "Beceri",
                                                             "Compétences", "技能");
-            backEventHandler = new Action<Menu>(BackHandler);
+            backEventHandler = BackHandler;
             contentManager.Open(0);
         }
         void FindContainer()
