@@ -31,7 +31,7 @@ namespace Jalderio.UI
             //Launch language selection UI 
             if (GameMain.instance._IsJapanJalderio)
             {
-                UserData.instance.LanageIndex = 2;
+                UserData.instance.LanageIndex = (int)Language.Japanese_JP;
                 GameResInfo.instance.InitText((Language)UserData.instance.LanageIndex);
                 UserData.instance.SaveAsync();
             }

@@ -154,9 +154,9 @@ namespace Jalderio.UI
 			}
 			worldName.text = GameResInfo.worldNames[selectdPageIndex];
 			
-			// Language value 0 and Japanese use the CJK font. All other languages use the Latin
+			// Chinese_ZH and Japanese use the CJK font. All other languages use the Latin
 			// font.
-			if((int)(GameResInfo.instance.language) == 0 || (GameResInfo.instance.language == Language.Japanese_JP))
+			if(GameResInfo.instance.language == Language.Chinese_ZH || (GameResInfo.instance.language == Language.Japanese_JP))
 			{
 				worldName.font = Resources.Load<Font>("Font_Ch_Jp");
 			}
