@@ -469,10 +469,10 @@ namespace Jalderio.UI
         /// Only minutes and seconds are shown, so 3725 seconds displays as 2' 5" (the hour is
         /// dropped). The fraction is truncated, not rounded.
         /// </summary>
-        public string UpdateConversionTime(float UpdateTime)
+        public string UpdateConversionTime(float seconds)
         {
-            System.TimeSpan ts1 = new System.TimeSpan(0, 0, (int)UpdateTime);
-            return string.Format("{0}' {1}\"", ts1.Minutes, ts1.Seconds);
+            System.TimeSpan span = new System.TimeSpan(0, 0, (int)seconds);
+            return string.Format("{0}' {1}\"", span.Minutes, span.Seconds);
         }
 
         /// <summary>
