@@ -56,7 +56,7 @@ namespace Jalderio.UI
 			btnNormal_text.text = GameResInfo.instance.TextLanguage(btnNormal_text,"普通","Simple","シンプル", "Einfach", "Простой", "Semplice", "السهل", "Simple", "간단히", "Simples", "Basit", "Simple", "普通");
 			btnChalleng_text.text = GameResInfo.instance.TextLanguage(btnChalleng_text,"困难","Challeng","難しい", "Der Kampf", "Вызов", "Sfida", "التحدي", "Desafío", "도전", "Desafio", "Meydan Oku", "Défi", "挑戰");
 			textInComplete.text = GameResInfo.instance.TextLanguage(textInComplete,"未完成","InComplete","未完成の", "Nicht Abgeschlossen", "незаконченный", "Non completato", "لم تكتمل", "Sin terminar", "미완성", "Não terminou", "Tamamlanmadı", "Inachevé", "未完成");
-			string s = "--' --";
+			string timeText = "--' --";
 
 
             // Stats come from the challenge level when one is set, otherwise from the normal
@@ -66,11 +66,11 @@ namespace Jalderio.UI
             else
                 level = nlevel;
 
-            s = UserData.instance.ConversionTime(level.data);
+            timeText = UserData.instance.ConversionTime(level.data);
             // A completeTime of zero means no recorded run, so a placeholder replaces the
             // converted time.
             if (level.data.completeTime == 0)
-				s = "--' --";
+				timeText = "--' --";
             //顯示Level名稱
             this.bossKeyImage.sprite = Resources.Load<Sprite>("ImageBossKey/UI_Map_BossKey_A" + level.info.worldIndex);
 			// The name always comes from the normal level, even when the stats shown are the
@@ -92,7 +92,7 @@ namespace Jalderio.UI
                 numBK = level.info.bossKeyCount;
                 valueBK = string.Format("{0}/{1}" , gotBK, numBK);
 
-                textInfo.text = string.Format("{0}\n{1}", s, valueBK);
+                textInfo.text = string.Format("{0}\n{1}", timeText, valueBK);
                 bossKeyImage.enabled = true;
                 timeImage.enabled = true;
             }
