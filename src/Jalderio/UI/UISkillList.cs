@@ -49,15 +49,15 @@ namespace Jalderio.UI
         /// </summary>
         private void InitItem()
         {
-            var skill = GameResInfo.instance.playerSkillInfo;
+            var skills = GameResInfo.instance.playerSkillInfo;
             for (int i = 0; i < Numberofcards; i++)
             {
                 // Parenting to content makes the entries scroll.
-                UISkillItem go = Instantiate(pfSkillItem, scrollSnap.content);
-                items.Add(go);
-                go.name = "SkillInfoItem" + i;
+                UISkillItem item = Instantiate(pfSkillItem, scrollSnap.content);
+                items.Add(item);
+                item.name = "SkillInfoItem" + i;
                 // Throws if playerSkillInfo shrank below Numberofcards since Awake.
-                go.SetSkillInfo(skill[i]);
+                item.SetSkillInfo(skills[i]);
             }
         }
     }
