@@ -254,7 +254,7 @@ namespace Jalderio
 				() => {
 					
 					Debug.Log ("Player get killed");
-					p = Instantiate (particleDiePrefab) as ParticleSystem;
+					p = Instantiate (particleDiePrefab);
 					p.transform.position = transform.position;
 					PlayDieAudio();
 
@@ -299,7 +299,7 @@ namespace Jalderio
 					Revive ();
 					OnReviveImpl ();
 
-					p = Instantiate (particleRebornPrefab) as ParticleSystem;
+					p = Instantiate (particleRebornPrefab);
 					p.transform.position = transform.position;
 
 					PlayStartAudio();
