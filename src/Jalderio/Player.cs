@@ -149,8 +149,8 @@ namespace Jalderio
 			BhvBase reborn = BhvBase.Sequence (dieBhv, reviveBhv);
 
 
-			Bhv humiliate = BhvHitback ();
-			humiliate.OnStart ( ()=> { view.PlayAnimation ( ANIM_Hitback, 0, 1);} );
+			Bhv hitback = BhvHitback ();
+			hitback.OnStart ( ()=> { view.PlayAnimation ( ANIM_Hitback, 0, 1);} );
 
 			Bhv attackJump = BhvAttackJump ();
 			Bhv jumpup = BhvJumpUp ();
@@ -191,7 +191,7 @@ namespace Jalderio
 			root.Add (StateUpdate (true),
 			          BhvBase.Preority (
 				          reborn,
-				          BhvBase.Parallel (stuned, humiliate),
+				          BhvBase.Parallel (stuned, hitback),
 				          mainBhv
 			          ),
 			          StateUpdate (false)
