@@ -684,15 +684,15 @@ namespace Jalderio
 		}
 
 		public bool IsUseSkill(){
-			return input.btnSkill_0.down && currentSkill == 0;
+			return input.btnSkill_0.down && currentSkill == SKILL_UseTotem;
 		}
 
 		public bool IsBubbleSkill(){
-			return input.btnSkill_0.down && currentSkill == 2;
+			return input.btnSkill_0.down && currentSkill == SKILL_MagicBubble;
 		}
 
 		public bool IsFireSkill(){
-			return input.btnSkill_0.down && currentSkill == 3;
+			return input.btnSkill_0.down && currentSkill == SKILL_KINDLING;
 		}
 
 
