@@ -963,19 +963,19 @@ namespace Jalderio{
 		}
 
 		BhvBase BhvFlygunP2_1 (){
-			Bhv r0attc = BhvFlygunTraceAttack (0, FlygunDir.Right);
-			Bhv u1attd = BhvFlygunTraceAttack (1, FlygunDir.Down);
-			Bhv l2attc = BhvFlygunTraceAttack (2, FlygunDir.Left);
-			Bhv d3attd = BhvFlygunTraceAttack (3, FlygunDir.Down);
+			Bhv gun0Right = BhvFlygunTraceAttack (0, FlygunDir.Right);
+			Bhv gun1Down = BhvFlygunTraceAttack (1, FlygunDir.Down);
+			Bhv gun2Left = BhvFlygunTraceAttack (2, FlygunDir.Left);
+			Bhv gun3Down = BhvFlygunTraceAttack (3, FlygunDir.Down);
 
-			var a0 = BhvBase.Parallel (r0attc, u1attd);
+			var firstPair = BhvBase.Parallel (gun0Right, gun1Down);
 			// Each pair starts when its first gun can cast; the second gun in the pair is not
 			// checked.
-			a0.startCondition = r0attc.startCondition;
-			var a1 = BhvBase.Parallel (l2attc, d3attd);
-			a1.startCondition = l2attc.startCondition;
+			firstPair.startCondition = gun0Right.startCondition;
+			var secondPair = BhvBase.Parallel (gun2Left, gun3Down);
+			secondPair.startCondition = gun2Left.startCondition;
 
-			return BhvBase.Sequence (a0, a1);
+			return BhvBase.Sequence (firstPair, secondPair);
 		}
 
 		Transform GetFlygunAttackGroup(){
