@@ -201,8 +201,8 @@ namespace Jalderio
             bhv.OnStart(() =>
             {
                 view.PlayAnimation(ANIM_SLEEP);
-                int hitPlayerGroundChecker = playerChecker.CastCheckSavedBound();
-                if (hitPlayerGroundChecker != 0)
+                int hitCount = playerChecker.CastCheckSavedBound();
+                if (hitCount != 0)
                 {
                     target = playerChecker.hitsBuffer[0].collider.GetComponent<Player>();
                     if (target != null)
