@@ -102,7 +102,7 @@ public class MagicBubbleShooter : UnityEngine.MonoBehaviour {
         
         Bhv bhv                         = new Bhv("Shoot");
 
-        AnimationState animStage        = null;
+        AnimationState animState        = null;
         
         Action SetDuration              = () => {
 
@@ -125,7 +125,7 @@ public class MagicBubbleShooter : UnityEngine.MonoBehaviour {
             // plays at 0.25 speed.
             if(duration != animationDuration) {
                 float rate          = duration != 0 ? animationDuration / duration : 1;
-                animStage.timeScale = rate;
+                animState.timeScale = rate;
             }
             
             actFrameCount.SetTarget(duration * actFrame);
@@ -133,7 +133,7 @@ public class MagicBubbleShooter : UnityEngine.MonoBehaviour {
         
         bhv.OnStart(() => {
             
-            animStage               = view.PlayAnimation(ANIM_SHOOT, MIN_TIME_INTERVAL, -1, 1);
+            animState               = view.PlayAnimation(ANIM_SHOOT, MIN_TIME_INTERVAL, -1, 1);
 
             // Has to run after PlayAnimation, because it sets timeScale on the returned animation
             // state.
