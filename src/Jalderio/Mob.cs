@@ -122,7 +122,7 @@ namespace Jalderio
 
 		public Bhv BhvFootAttack()
 		{
-			var bhvAtto = new Bhv("Fall Attack");
+			var bhv = new Bhv("Fall Attack");
 			bool attackFlag = false;
 			// The flag is set when damage is dealt by the foot bullet, and the jump happens on the
 			// next action tick.
@@ -132,14 +132,14 @@ namespace Jalderio
 						attackFlag = true;
 				});
 			
-			bhvAtto.OnAct(()=>{
+			bhv.OnAct(()=>{
 				if ( attackFlag )
 				{
 					platformer.Jump();
 					attackFlag = false;
 				}
 			});
-			return bhvAtto;
+			return bhv;
 		}
 
 		protected void UpdateMoveDir()
