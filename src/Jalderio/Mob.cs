@@ -91,8 +91,7 @@ namespace Jalderio
 
 			platformer.move.trigger = () =>
 			{
-				var vel = new Vector2(moveDir, 0);
-				return vel;
+				return new Vector2(moveDir, 0);
 			};
 	
 			var bhv = new Bhv("Move");
