@@ -154,25 +154,19 @@ namespace Jalderio
     	public string ConversionTime(LevelData levelData)
     	{
     		TimeSpan ts = new TimeSpan(0, 0, (int)levelData.completeTime);
-		        string _time = ts.Minutes + "'" + ts.Seconds + "\"";
-
-    		return _time;
+		        return ts.Minutes + "'" + ts.Seconds + "\"";
     	}
 
     	public string ConversionTime(float totalTime)
     	{
     		TimeSpan ts = new TimeSpan(0, 0, (int)totalTime);
-		        string _time = ts.Minutes + "'" + ts.Seconds + "\"";
-
-    		return _time;
+		        return ts.Minutes + "'" + ts.Seconds + "\"";
     	}
 
     	public string ConversionWorldTotalTime(float totalTime)
     	{
     		TimeSpan ts = new TimeSpan(0, 0, (int)totalTime);
-    		string _time = ts.Hours + "H " + " " + ts.Minutes + "'" + "  " + ts.Seconds + "\"";
-
-    		return _time;
+    		return ts.Hours + "H " + " " + ts.Minutes + "'" + "  " + ts.Seconds + "\"";
     	}
 
     	/// <summary>
