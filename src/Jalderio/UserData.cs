@@ -236,8 +236,8 @@ namespace Jalderio
 
 		public void CheckEnergyAutoReward ()
 		{
-			var current  = GameBasic.TimeUtil.CurrentTimeSec - this.lastEnergyRewardSec;
-			var times = current / ENERGY_AutoRewardSec;
+			var elapsed  = GameBasic.TimeUtil.CurrentTimeSec - this.lastEnergyRewardSec;
+			var times = elapsed / ENERGY_AutoRewardSec;
 			if (times > 0)
 			{
 				SetEnergy (this.energy + (int)times);
