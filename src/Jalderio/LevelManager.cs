@@ -42,10 +42,9 @@ namespace Jalderio
             List<LevelInfo> levelInfos = GameResInfo.instance.levelInfos;
 			levels = new Dictionary<string, Level>(levelInfos.Capacity);
 			levelInfos.ForEach( l=>{
-				UserData d = UserData.instance;
 				Level level = new Level();
 				level.info = l;
-				level.data = d.GetLevelData( l.id );
+				level.data = UserData.instance.GetLevelData( l.id );
 				// Add throws on a duplicate level id.
 				levels.Add(l.id, level);
 			});
