@@ -325,8 +325,7 @@ namespace Jalderio
             if (tag == "Player")
             {
                 // The push direction comes from the first contact point only.
-                Vector2 contactNormal = collision.contacts[0].normal;
-                _playerPushNormal = contactNormal;
+                _playerPushNormal = collision.contacts[0].normal;
                 _playerPush = true;
             }
             else if (tag == "Monster")
