@@ -63,8 +63,7 @@ public class PickableItem : MonoBehaviour
 	{
 	  if(this.owner == owner)
 		 return false;
-	    var b = pickingHandler.OnOwnerChange(this, owner);
-	  if(b)
+	  if(pickingHandler.OnOwnerChange(this, owner))
 		{
 			var old = this.owner;
 			this.owner = owner;
