@@ -191,8 +191,7 @@ namespace Jalderio
         {
             
 
-            Color textColor = textContent.color;
-            if (textColor.a > 0 && IsClose())
+            if (textContent.color.a > 0 && IsClose())
             {
                 book.sprite = bookSprite[bookIndex * 2 + 1];
                 PlayBookOpen();
