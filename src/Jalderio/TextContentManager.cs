@@ -70,8 +70,8 @@ namespace Jalderio
                     TextContentData.Type t = (TextContentData.Type)i;
                     if (plManager.GetComponent<TextContentManager>() == null)
                     {
-                        var PlManager = plManager.AddComponent<TextContentManager>();
-                        PlManager.type = t;
+                        var manager = plManager.AddComponent<TextContentManager>();
+                        manager.type = t;
                     }
                 }
             }
