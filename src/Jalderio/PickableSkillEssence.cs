@@ -451,8 +451,8 @@ public class WeatherThunder : MonoBehaviour
                 timePast += Time.deltaTime;
                 // Intensity fades linearly to zero. Example: intensity 0.5 over 0.5 s gives 0.25
                 // after 0.25 s.
-                float ran = Mathf.Clamp01(timePast / bloomDuration);
-                bloom.intensity = bloomIntensity * (1 - ran);
+                float progress = Mathf.Clamp01(timePast / bloomDuration);
+                bloom.intensity = bloomIntensity * (1 - progress);
             }
         });
         bhv.OnStop(delegate ()
