@@ -91,8 +91,7 @@ namespace Jalderio
 
 			platformer.move.trigger = () =>
 			{
-				var vel = new Vector2(moveDir, 0);
-				return vel;
+				return new Vector2(moveDir, 0);
 			};
 	
 			var bhv = new Bhv("Move");
@@ -122,7 +121,7 @@ namespace Jalderio
 
 		public Bhv BhvFootAttack()
 		{
-			var bhvAtto = new Bhv("Fall Attack");
+			var bhv = new Bhv("Fall Attack");
 			bool attackFlag = false;
 			// The flag is set when damage is dealt by the foot bullet, and the jump happens on the
 			// next action tick.
@@ -132,14 +131,14 @@ namespace Jalderio
 						attackFlag = true;
 				});
 			
-			bhvAtto.OnAct(()=>{
+			bhv.OnAct(()=>{
 				if ( attackFlag )
 				{
 					platformer.Jump();
 					attackFlag = false;
 				}
 			});
-			return bhvAtto;
+			return bhv;
 		}
 
 		protected void UpdateMoveDir()

@@ -149,8 +149,8 @@ namespace Jalderio
 			BhvBase reborn = BhvBase.Sequence (dieBhv, reviveBhv);
 
 
-			Bhv humiliate = BhvHitback ();
-			humiliate.OnStart ( ()=> { view.PlayAnimation ( ANIM_Hitback, 0, 1);} );
+			Bhv hitback = BhvHitback ();
+			hitback.OnStart ( ()=> { view.PlayAnimation ( ANIM_Hitback, 0, 1);} );
 
 			Bhv attackJump = BhvAttackJump ();
 			Bhv jumpup = BhvJumpUp ();
@@ -191,7 +191,7 @@ namespace Jalderio
 			root.Add (StateUpdate (true),
 			          BhvBase.Preority (
 				          reborn,
-				          BhvBase.Parallel (stuned, humiliate),
+				          BhvBase.Parallel (stuned, hitback),
 				          mainBhv
 			          ),
 			          StateUpdate (false)
@@ -254,7 +254,7 @@ namespace Jalderio
 				() => {
 					
 					Debug.Log ("Player get killed");
-					p = Instantiate (particleDiePrefab) as ParticleSystem;
+					p = Instantiate (particleDiePrefab);
 					p.transform.position = transform.position;
 					PlayDieAudio();
 
@@ -299,7 +299,7 @@ namespace Jalderio
 					Revive ();
 					OnReviveImpl ();
 
-					p = Instantiate (particleRebornPrefab) as ParticleSystem;
+					p = Instantiate (particleRebornPrefab);
 					p.transform.position = transform.position;
 
 					PlayStartAudio();
@@ -684,15 +684,15 @@ namespace Jalderio
 		}
 
 		public bool IsUseSkill(){
-			return input.btnSkill_0.down && currentSkill == 0;
+			return input.btnSkill_0.down && currentSkill == SKILL_UseTotem;
 		}
 
 		public bool IsBubbleSkill(){
-			return input.btnSkill_0.down && currentSkill == 2;
+			return input.btnSkill_0.down && currentSkill == SKILL_MagicBubble;
 		}
 
 		public bool IsFireSkill(){
-			return input.btnSkill_0.down && currentSkill == 3;
+			return input.btnSkill_0.down && currentSkill == SKILL_KINDLING;
 		}
 
 

@@ -154,25 +154,19 @@ namespace Jalderio
     	public string ConversionTime(LevelData levelData)
     	{
     		TimeSpan ts = new TimeSpan(0, 0, (int)levelData.completeTime);
-		        string _time = ts.Minutes + "'" + ts.Seconds + "\"";
-
-    		return _time;
+		        return ts.Minutes + "'" + ts.Seconds + "\"";
     	}
 
     	public string ConversionTime(float totalTime)
     	{
     		TimeSpan ts = new TimeSpan(0, 0, (int)totalTime);
-		        string _time = ts.Minutes + "'" + ts.Seconds + "\"";
-
-    		return _time;
+		        return ts.Minutes + "'" + ts.Seconds + "\"";
     	}
 
     	public string ConversionWorldTotalTime(float totalTime)
     	{
     		TimeSpan ts = new TimeSpan(0, 0, (int)totalTime);
-    		string _time = ts.Hours + "H " + " " + ts.Minutes + "'" + "  " + ts.Seconds + "\"";
-
-    		return _time;
+    		return ts.Hours + "H " + " " + ts.Minutes + "'" + "  " + ts.Seconds + "\"";
     	}
 
     	/// <summary>
@@ -242,8 +236,8 @@ namespace Jalderio
 
 		public void CheckEnergyAutoReward ()
 		{
-			var current  = GameBasic.TimeUtil.CurrentTimeSec - this.lastEnergyRewardSec;
-			var times = current / ENERGY_AutoRewardSec;
+			var elapsed  = GameBasic.TimeUtil.CurrentTimeSec - this.lastEnergyRewardSec;
+			var times = elapsed / ENERGY_AutoRewardSec;
 			if (times > 0)
 			{
 				SetEnergy (this.energy + (int)times);
